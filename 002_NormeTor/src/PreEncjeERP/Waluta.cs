@@ -1,0 +1,27 @@
+/*
+ * Currency entry with a code symbol and a name. Funkcje.PobierzSymbolWaluty matches input text
+ * against both.
+ */
+namespace NormeTor.PreEncjeERP
+{
+    public class Waluta
+    {
+        /// <summary>
+        /// Symbol waluty.
+        /// </summary>
+        public string Symbol { get; set; }
+
+        public string Nazwa { get; set; }
+
+        public Waluta()
+        {
+
+        }
+
+        public Waluta(string Symbol, string Nazwa)
+        {
+            this.Symbol = Symbol;
+            this.Nazwa = Nazwa;
+        }
+    }
+}
