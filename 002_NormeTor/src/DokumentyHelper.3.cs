@@ -27,9 +27,7 @@ namespace NormeTor
                 string sql = "SELECT TOP 1 dok_Id, dok_NrPelny, dok_Podtytul, TRY_CONVERT(INT, dok_Podtytul) as 'api_id'  FROM dok__Dokument ";
                 sql += " WHERE (dok_Podtytul != '' AND TRY_CONVERT(INT, dok_Podtytul) IS NOT NULL)";
                 sql +=  $" and dok_Typ = {TypyDokumentow_HandloMag.ZK.Typ_GT.ToString()}";
-                // The quoted 'api_id' here may be read by SQL Server as a constant string rather
-                // than the column alias, in which case TOP 1 does not pick the largest value.
-                sql += " ORDER BY 'api_id' DESC";
+                sql += " ORDER BY api_id DESC";
 
                 recordSet.CursorLocation = CursorLocationEnum.adUseClient;
                 recordSet.Open(sql, SubConn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, -1);
