@@ -15,25 +15,25 @@ namespace NormeTor
             // The checks run in order and the first match returns. Codes 0, 1, 2, 3, 4 and 6
             // appear twice, so each returns the SP_ value checked first and never the ZAK_ value
             // checked later. Moving a line changes which value is returned.
-            if (dok.TransakcjaRodzajOperacjiVat == 0) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_Krajowa;
-            if (dok.TransakcjaRodzajOperacjiVat == 1) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EX;
-            if (dok.TransakcjaRodzajOperacjiVat == 4) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EXU;
-            if (dok.TransakcjaRodzajOperacjiVat == 6) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOs;
-            if (dok.TransakcjaRodzajOperacjiVat == 21) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOu;
-            if (dok.TransakcjaRodzajOperacjiVat == 12) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_SPTK;
-            if (dok.TransakcjaRodzajOperacjiVat == 2) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WDT;
-            if (dok.TransakcjaRodzajOperacjiVat == 3) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WTTD;
-            if (dok.TransakcjaRodzajOperacjiVat == 1) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IM;
-            if (dok.TransakcjaRodzajOperacjiVat == 4) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IMU;
+            if (dok.TransakcjaRodzajOperacjiVat == 0) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_Krajowa;
+            if (dok.TransakcjaRodzajOperacjiVat == 1) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EX;
+            if (dok.TransakcjaRodzajOperacjiVat == 4) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EXU;
+            if (dok.TransakcjaRodzajOperacjiVat == 6) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOs;
+            if (dok.TransakcjaRodzajOperacjiVat == 21) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOu;
+            if (dok.TransakcjaRodzajOperacjiVat == 12) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_SPTK;
+            if (dok.TransakcjaRodzajOperacjiVat == 2) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WDT;
+            if (dok.TransakcjaRodzajOperacjiVat == 3) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WTTD;
+            if (dok.TransakcjaRodzajOperacjiVat == 1) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IM;
+            if (dok.TransakcjaRodzajOperacjiVat == 4) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IMU;
             // Codes 7, 8, 19 and 20 appear only once, so they always map to their ZAK_ values.
-            if (dok.TransakcjaRodzajOperacjiVat == 7) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_ITPU;
-            if (dok.TransakcjaRodzajOperacjiVat == 0) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_Krajowy;
-            if (dok.TransakcjaRodzajOperacjiVat == 8) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_OODT;
-            if (dok.TransakcjaRodzajOperacjiVat == 6) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_OOz;
-            if (dok.TransakcjaRodzajOperacjiVat == 2) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNT;
-            if (dok.TransakcjaRodzajOperacjiVat == 20) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNTPS;
-            if (dok.TransakcjaRodzajOperacjiVat == 19) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNTST;
-            if (dok.TransakcjaRodzajOperacjiVat == 3) return NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WTTN;
+            if (dok.TransakcjaRodzajOperacjiVat == 7) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_ITPU;
+            if (dok.TransakcjaRodzajOperacjiVat == 0) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_Krajowy;
+            if (dok.TransakcjaRodzajOperacjiVat == 8) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_OODT;
+            if (dok.TransakcjaRodzajOperacjiVat == 6) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_OOz;
+            if (dok.TransakcjaRodzajOperacjiVat == 2) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNT;
+            if (dok.TransakcjaRodzajOperacjiVat == 20) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNTPS;
+            if (dok.TransakcjaRodzajOperacjiVat == 19) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WNTST;
+            if (dok.TransakcjaRodzajOperacjiVat == 3) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_WTTN;
             return null;
         }
     }

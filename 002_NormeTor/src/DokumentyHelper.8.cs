@@ -1,7 +1,6 @@
 namespace NormeTor
 {
     using ADODB;
-    using erpLinkerApiConn;
 
     public partial class DokumentyHelper
     {

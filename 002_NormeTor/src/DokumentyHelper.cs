@@ -3,7 +3,7 @@ using InsERT;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using static NormeTor.PreEncjeERP;
+using NormeTor.PreEncjeERP;
 
 namespace NormeTor
 {

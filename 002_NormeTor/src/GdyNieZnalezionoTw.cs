@@ -14,12 +14,8 @@ namespace NormeTor
         public static readonly GdyNieZnalezionoTw DodajJakoUslJedn
             = new GdyNieZnalezionoTw(EGdyNieRozpoznanoTowaru.DodajJakoUslJednorazowa, "Dodaj jako usł. jednorazowa");
 
-        /// <summary>
-        /// This option carries the same enum value as DodajAutomatycznie, so code reading
-        /// GdyNieMaTw cannot tell the two apart; only Nazwa differs.
-        /// </summary>
         public static readonly GdyNieZnalezionoTw Przerwij
-            = new GdyNieZnalezionoTw(EGdyNieRozpoznanoTowaru.DodajAutomatycznie,
+            = new GdyNieZnalezionoTw(EGdyNieRozpoznanoTowaru.ZglosBlad,
                 "Zgłoś błąd i przerwij");
 
         private GdyNieZnalezionoTw(EGdyNieRozpoznanoTowaru gdyNieMaTw, string nazwa)

@@ -83,12 +83,12 @@ namespace NormeTor
 
                     if (!DBNull.Value.Equals(kh.BranzaId))
                     {
-                        customer.Industry = PobierzNazweGrupy(kh.BranzaId);
+                        customer.Industry = PobierzNazweBranzy(kh.BranzaId);
                     }
 
                     if (!DBNull.Value.Equals(kh.Uwagi))
                     {
-                        customer.Comments = PobierzNazweGrupy(kh.Uwagi);
+                        customer.Comments = kh.Uwagi;
                     }
 
                     if (!DBNull.Value.Equals(kh.DomyslnaWaluta))

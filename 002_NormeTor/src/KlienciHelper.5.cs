@@ -8,12 +8,8 @@ using System.Linq;
 namespace NormeTor
 
 {
-    public class KlienciHelper
+    public partial class KlienciHelper
     {
-        ADODB.Connection SubConn;
-        public InsERT.KontrahenciManager KhManager;
-        NormeTorCore NormeTor;
-        public BackgroundWorker Worker { get; set; }
         /// <summary>
         /// Finds the buyer of an invoice by its remark, issue date and gross amount. It throws if
         /// the remark is empty, if no document matches, or if none of the matches has the same

@@ -5,16 +5,7 @@ namespace NormeTor
 {
     public partial class KlienciHelper
     {
-        /// <summary>
-        /// Progress callback taking the number of items processed.
-        /// </summary>
-        public delegate void PostepPrac(int Wykonano);
         public PostepPrac OnPostepPrac;
-
-        /// <summary>
-        /// Progress callback that also carries a text description.
-        /// </summary>
-        public delegate void PostepPracZOpisem(int Wykonano, string Opis);
         public PostepPracZOpisem OnPostepPracZOpisem;
 
         private InsERT.Subiekt Sub;

@@ -1,5 +1,3 @@
-using erpLinkerApiConn;
-
 namespace NormeTor
 {
     public class Rachunek

@@ -9,11 +9,7 @@ using NormeTor.PreEncjeERP;
 using Newtonsoft.Json.Converters;
 using static Newtonsoft.Json.JsonConvert;
 using static System.Linq.Enumerable;
-using static InsERT.Cecha;
-using MELRATRACommon;
 using System.Dynamic; //-V101
-using NormeTor.ModelERP;
-using static NormeTor.PreEncjeERP.ConversionHelper;
 using System.Threading; //-V101
 using ADODB; //-V101
 

@@ -85,7 +85,7 @@ namespace NormeTor
             try
             {
                 twr.SymbolUDostawcy = preTowar.SymbolDostawcy;
-                twr.SprzedazVatId = preTowar.Vat;
+                twr.SprzedazVatId = PobierzIdVAT((int)preTowar.PobierzWartoscVAT());
                 twr.Miary.Podstawowa = preTowar.JM;
                 // An empty barcode leaves the primary barcode unset.
                 if (preTowar.KodKreskowy != "")

@@ -18,7 +18,7 @@ namespace InsERT
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61436)]
-        bool Istnieje([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Val);
+        bool Istnieje([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Val);
         
         /// <summary>
         /// Id is passed as a VARIANT, so any COM-compatible value can be supplied. The result is a
@@ -27,7 +27,7 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61437)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Wczytaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Id);
+        dynamic Wczytaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Id);
         
         /// <summary>
         /// Because the ERP interface is dual by default, declaration order here fixes the vtable
@@ -70,7 +70,7 @@ namespace InsERT
         /// must keep naming this property.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object Id {
+        dynamic Id {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -91,7 +91,7 @@ namespace InsERT
         /// </summary>
         [System.Runtime.CompilerServices.IndexerNameAttribute("Element")]
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object this[[System.Runtime.InteropServices.InAttribute()] int idx] {
+        dynamic this[[System.Runtime.InteropServices.InAttribute()] int idx] {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
@@ -114,7 +114,7 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61438)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Val);
+        dynamic Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Val);
 
         /// <summary>
         /// DispId -4 is the standard COM ID for _NewEnum. The custom marshaler turns the server's
@@ -137,7 +137,7 @@ namespace InsERT
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface TwCena : _GTA {
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object Netto {
+        dynamic Netto {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -158,7 +158,7 @@ namespace InsERT
         
         [System.Runtime.CompilerServices.IndexerNameAttribute("Element")]
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object this[[System.Runtime.InteropServices.InAttribute()] int idx] {
+        dynamic this[[System.Runtime.InteropServices.InAttribute()] int idx] {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
@@ -171,7 +171,7 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61437)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Wczytaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Id);
+        dynamic Wczytaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Id);
     }
 
     
@@ -184,7 +184,7 @@ namespace InsERT
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface TwJm : _GTA {
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object Kod {
+        dynamic Kod {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -198,7 +198,7 @@ namespace InsERT
         /// stores.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(101)]
-        object Przelicznik {
+        dynamic Przelicznik {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(101)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -229,7 +229,7 @@ namespace InsERT
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface TwKodKreskowy : _GTA {
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object Kod {
+        dynamic Kod {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -250,7 +250,7 @@ namespace InsERT
         
         [System.Runtime.CompilerServices.IndexerNameAttribute("Element")]
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object this[[System.Runtime.InteropServices.InAttribute()] int idx] {
+        dynamic this[[System.Runtime.InteropServices.InAttribute()] int idx] {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
@@ -265,7 +265,7 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61438)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Val);
+        dynamic Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Val);
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(-4)]
@@ -278,7 +278,7 @@ namespace InsERT
         /// defined by the server.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(100)]
-        object Podstawowy {
+        dynamic Podstawowy {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(100)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -299,7 +299,7 @@ namespace InsERT
         
         [System.Runtime.CompilerServices.IndexerNameAttribute("Element")]
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object this[[System.Runtime.InteropServices.InAttribute()] int idx] {
+        dynamic this[[System.Runtime.InteropServices.InAttribute()] int idx] {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
@@ -314,14 +314,14 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61438)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Val);
+        dynamic Dodaj([System.Runtime.InteropServices.InAttribute()][System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Val);
 
         /// <summary>
         /// Podstawowa uses DispId 100, the same ID Podstawowy uses on the barcode collection. IDs
         /// only need to be unique within one interface.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(100)]
-        object Podstawowa {
+        dynamic Podstawowa {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(100)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -347,7 +347,7 @@ namespace InsERT
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(61438)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-        object Dodaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] object Val);
+        dynamic Dodaj([System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.OptionalAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] dynamic Val);
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(-4)]
@@ -365,7 +365,7 @@ namespace InsERT
     public interface TwZdjecie : _GTA {
 
         [System.Runtime.InteropServices.DispIdAttribute(100)]
-        object Glowne {
+        dynamic Glowne {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(100)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
@@ -497,7 +497,7 @@ namespace InsERT
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface _Obiekt : _GTA {
         [System.Runtime.InteropServices.DispIdAttribute(0)]
-        object Identyfikator {
+        dynamic Identyfikator {
             [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
             [System.Runtime.InteropServices.DispIdAttribute(0)]
             [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]

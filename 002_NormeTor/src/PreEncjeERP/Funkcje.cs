@@ -67,7 +67,7 @@ namespace NormeTor.PreEncjeERP
         /// <summary>
         /// True only for null or the empty string; whitespace such as " " counts as not empty.
         /// </summary>
-        public static bool CzyPusty(string tekst)
+        public static bool CzyPusty(this string tekst)
         {
             if (tekst == null)
                 return true;
