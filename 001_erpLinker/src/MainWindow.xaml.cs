@@ -287,8 +287,9 @@ namespace erpLinker
         }
 
         /// <summary>
-        /// Shows the installed version, asks the service for the newest version off the UI thread,
-        /// and colours the labels by comparing the two. Element 0 of the result is the version
+        /// Shows the installed version, points the newest-version link at the service named in the
+        /// settings, asks the service for the newest version off the UI thread, and colours the
+        /// labels by comparing the two. Element 0 of the result is the version
         /// string and element 1 is an optional note. Any failure leaves the placeholders as they
         /// are.
         /// </summary>
@@ -297,6 +298,7 @@ namespace erpLinker
             labelWersjaZainstalowana.Content = "1.0.0";
             try
             {
+                hyperLinkWersja.NavigateUri = new Uri(UIManager.Ustawienia.ApiProtocol + UIManager.Ustawienia.ApiAddress + "/");
                 string[] verInfo = await Task.Run(() => ApiZenrilor.PobierzInfoWersji("GT_S", "erpLinker"));
                 if (verInfo[0] != null)
                 {
@@ -672,7 +674,7 @@ namespace erpLinker
                     Kontrahenci_Synchronizacja.Timer.Start();
                     Dokumenty_Synchronizacja.Timer.Start();
                     Ustawienia_Ustawienia.LadujUstawienia();
-
+                    Zamowienia_Synchronizacja.LadujUstawienia();
                 }
                 catch (Exception)
                 {
@@ -971,7 +973,7 @@ namespace erpLinker
         {
             // Opens the link with the system's default handler. Marking the event handled stops
             // WPF from trying to navigate itself.
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
         }
 
@@ -1183,10 +1185,12 @@ namespace erpLinker
 
         /// <summary>
         /// Wired to the "Zamknij" tab and to every element of its header, so clicking that tab
-        /// exits the application instead of selecting a page.
+        /// exits the application instead of selecting a page. The event is marked handled, so the
+        /// click that bubbles up the header exits only once.
         /// </summary>
         private void TabItem_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
+            e.Handled = true;
             WylaczApke();
         }
 

@@ -323,14 +323,12 @@ namespace NormeTor
                     {
                         kh = Znajdz(wartosc, ERozpoznajKontrahentaWg.Symbol);
                     }
-                    // The same single value is tried as Symbol and then as NIP; the e-mail branch
-                    // runs only when the value is empty, and then the lookup is skipped by its own
-                    // guard.
+                    // The same single value is tried as Symbol, then as NIP, then as e-mail.
                     if (kh == null && !string.IsNullOrEmpty(wartosc))
                     {
                         kh = Znajdz(wartosc, ERozpoznajKontrahentaWg.NIP);
                     }
-                    else if (kh == null && !string.IsNullOrEmpty(wartosc))
+                    if (kh == null && !string.IsNullOrEmpty(wartosc))
                     {
                         kh = Znajdz(wartosc, ERozpoznajKontrahentaWg.EMail);
                     }

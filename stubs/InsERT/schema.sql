@@ -222,8 +222,16 @@ CREATE TABLE kh__Kontrahent (
     dane_json TEXT NULL
 );
 
--- Addresses. adr_TypAdresu: 1 a contractor's main address (adr_IdObiektu = kh_Id),
--- 8 the company's own data (Subiekt.PodmiotNazwa = adr_Nazwa, DanePodmiotu.NIP = adr_NIP).
+-- Customer features (Kontrahent.Cechy): the link between customers and sl_CechaKh.
+CREATE TABLE kh_CechaKh (
+    ckk_IdKontrahent INT NOT NULL, -- kh__Kontrahent.kh_Id
+    ckk_IdCecha INT NOT NULL, -- sl_CechaKh.ckh_Id
+    PRIMARY KEY (ckk_IdKontrahent, ckk_IdCecha)
+);
+
+-- Addresses. adr_TypAdresu: 1 a contractor's main address (adr_IdObiektu = kh_Id), 2 its
+-- correspondence address, 3 its delivery address, 8 the company's own data
+-- (Subiekt.PodmiotNazwa = adr_Nazwa, DanePodmiotu.NIP = adr_NIP).
 CREATE TABLE adr__Ewid (
     adr_Id INT NOT NULL PRIMARY KEY,
     adr_IdObiektu INT NOT NULL,

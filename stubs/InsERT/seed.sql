@@ -7,7 +7,7 @@ INSERT INTO ins_ident (ido_nazwa, ido_wartosc) VALUES
     ('sl_CechaTw', 1),
     ('sl_GrupaTw', 1),
     ('sl_CechaKh', 1),
-    ('sl_GrupaKh', 1),
+    ('sl_GrupaKh', 3),
     ('tw__Towar', 1),
     ('kh__Kontrahent', 1),
     ('dok__Dokument', 1),
@@ -98,6 +98,11 @@ INSERT INTO fl_Grupy (flp_Id, flp_Nazwa) VALUES
 
 INSERT INTO sl_Rabat (rt_id, rt_Nazwa, rt_Procent) VALUES
     (1, 'Stały klient', 5);
+
+-- Customer groups (NormeTor only looks them up by name).
+INSERT INTO sl_GrupaKh (grk_Id, grk_Nazwa) VALUES
+    (1, 'Hurtownie'),
+    (2, 'Detal');
 
 INSERT INTO sl_CrmBranza (bra_Id, bra_Nazwa) VALUES
     (1, 'Handel'),

@@ -94,7 +94,7 @@ namespace erpLinker.Dokumenty
                 {
                     // Progress -2 is outside 0..100, so ProgressChanged only adds the log line and
                     // leaves the bar unchanged.
-                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START synchronizacji dokumentów", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START synchronizacji dokumentów", ERodzajInfo.Naglowek));
                     List<DocumentSimpleInfo> docInfoList;
                     try
                     {
@@ -120,9 +120,9 @@ namespace erpLinker.Dokumenty
                     // CancelAsync only raises a flag, so cancellation is checked only between
                     // steps and between documents. The item being processed always finishes.
                     if (docsSyncBgWorker.CancellationPending) throw new Exception("Zatrzymano przez użytkownika");
-                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Sprawdzanie zamówień do pobrania", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Sprawdzanie zamówień do pobrania", ERodzajInfo.Naglowek));
                     docInfoList = UstawieniaGlobalne.ApiHelper.DocumentsManager.GetNewOrders();
-                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Ilość ZK do pobrania: " + docInfoList.Count, ERodzajInfo._OP3));
+                    docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Ilość ZK do pobrania: " + docInfoList.Count, ERodzajInfo.Zwykly));
 
                     // The ERP helpers get this worker so their own progress and cancel checks use
                     // this run.
@@ -134,7 +134,7 @@ namespace erpLinker.Dokumenty
                         try { PobierzZamowienieOdPartnera(docInfoList[i]); }
                         catch (Exception ex)
                         {
-                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji pobierania zamówień od Partnerów: " + ex.Message, ERodzajInfo._BLAD));
+                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji pobierania zamówień od Partnerów: " + ex.Message, ERodzajInfo.Blad));
                         }
                         docsSyncBgWorker.ReportProgress(EltarelFunkcje.LiczProcent(i + 1, docInfoList.Count));
                     }
@@ -142,33 +142,33 @@ namespace erpLinker.Dokumenty
                     if (docsSyncBgWorker.CancellationPending) throw new Exception("Zatrzymano przez użytkownika");
                     try
                     {
-                        docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Sprawdzanie faktur do wysłania ", ERodzajInfo._OP));
+                        docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Sprawdzanie faktur do wysłania ", ERodzajInfo.Naglowek));
                         WyslijFakturyDoOdbiorcow(mojPakiet);
                     }
                     catch (Exception ex)
                     {
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji wysyłania faktur do odbiorców: " + ex.Message, ERodzajInfo._BLAD));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji wysyłania faktur do odbiorców: " + ex.Message, ERodzajInfo.Blad));
                     }
                     if (UstawieniaGlobalne.MozeFlagi)
                     {
                         try
                         {
-                            docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Aktualizowanie flag FS", ERodzajInfo._OP));
+                            docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Aktualizowanie flag FS", ERodzajInfo.Naglowek));
                             AktualizujStatusyFS(mojPakiet);
                         }
                         catch (Exception ex)
                         {
-                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji aktualizowania flag ZD: " + ex.Message, ERodzajInfo._BLAD));
+                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji aktualizowania flag FS: " + ex.Message, ERodzajInfo.Blad));
                         }
 
                         try
                         {
-                            docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Wysyłanie statusów ZK", ERodzajInfo._OP));
+                            docsSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("Wysyłanie statusów ZK", ERodzajInfo.Naglowek));
                             WyslijStatusyZK(mojPakiet);
                         }
                         catch (Exception ex)
                         {
-                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji wysyłania statusów ZK: " + ex.Message, ERodzajInfo._BLAD));
+                            docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji wysyłania statusów ZK: " + ex.Message, ERodzajInfo.Blad));
                         }
                     }
                 }
@@ -177,7 +177,7 @@ namespace erpLinker.Dokumenty
             {
                 syncOkToStartTimer = false;
                 // Reporting 100 fills the bar. RunWorkerCompleted resets it to 0 afterwards.
-                docsSyncBgWorker.ReportProgress(100, new WiadomoscLoga("Błąd: " + ex.Message, ERodzajInfo._BLAD));
+                docsSyncBgWorker.ReportProgress(100, new WiadomoscLoga("Błąd: " + ex.Message, ERodzajInfo.Blad));
             }
             finally
             {
@@ -207,7 +207,7 @@ namespace erpLinker.Dokumenty
                 // connected, so a disabled run stays silent.
                 if (UIManager.Ustawienia.Doc_Synchronizuj && UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione)
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo.Naglowek));
                 }
 
                 if (!UstawieniaGlobalne.ApiPolaczone)
@@ -274,12 +274,12 @@ namespace erpLinker.Dokumenty
             {
                 try
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag ZK podmiotu", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag ZK podmiotu", ERodzajInfo.Naglowek));
                     UstawieniaGlobalne.ERPHelper.Dokumenty.UzupelnijFlagi_ZK();
                 }
                 catch (Exception ex)
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag ZK podmiotu: " + ex.Message, ERodzajInfo._BLAD));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag ZK podmiotu: " + ex.Message, ERodzajInfo.Blad));
                 }
             }
 
@@ -313,7 +313,7 @@ namespace erpLinker.Dokumenty
                 // service nor the flag is updated.
                 if (res != null && !string.IsNullOrWhiteSpace(res.Value))
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Dodano dokument " + res.Value + " od partnera " + simpleDoc.PartnerName + " (" + simpleDoc.PartnerTaxId + ")", ERodzajInfo._OK));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Dodano dokument " + res.Value + " od partnera " + simpleDoc.PartnerName + " (" + simpleDoc.PartnerTaxId + ")", ERodzajInfo.Sukces));
 
                     // Failures here are ignored, so the order is already in the ERP even if the
                     // service or the flag was not updated.
@@ -329,13 +329,13 @@ namespace erpLinker.Dokumenty
                 }
                 else
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało się dodać dokumentu " + preDok.NumerZewnetrzny + " od partnera " + simpleDoc.PartnerName + " (" + simpleDoc.PartnerTaxId + ")", ERodzajInfo._BLAD));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało się dodać dokumentu " + preDok.NumerZewnetrzny + " od partnera " + simpleDoc.PartnerName + " (" + simpleDoc.PartnerTaxId + ")", ERodzajInfo.Blad));
                 }
                 GC.Collect();
             }
             catch (Exception ex)
             {
-                docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na zamówieniu " + simpleDoc.Number + ": " + ex.Message, ERodzajInfo._BLAD));
+                docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na zamówieniu " + simpleDoc.Number + ": " + ex.Message, ERodzajInfo.Blad));
             }
         }
 
@@ -349,12 +349,12 @@ namespace erpLinker.Dokumenty
             {
                 try
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag FS podmiotu", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag FS podmiotu", ERodzajInfo.Naglowek));
                     UstawieniaGlobalne.ERPHelper.Dokumenty.UzupelnijFlagi_FS();
                 }
                 catch (Exception ex)
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag FS podmiotu: " + ex.Message, ERodzajInfo._BLAD));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag FS podmiotu: " + ex.Message, ERodzajInfo.Blad));
                 }
             }
 
@@ -377,7 +377,7 @@ namespace erpLinker.Dokumenty
 
                     try
                     {
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie faktur dla partnera: " + partnerList[j].Name + " (" + partnerList[j].TaxId + ")", ERodzajInfo._OP3));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie faktur dla partnera: " + partnerList[j].Name + " (" + partnerList[j].TaxId + ")", ERodzajInfo.Zwykly));
 
                         int partnerId = UstawieniaGlobalne.ERPHelper.Klienci.CzyIstnieje(partnerList[j].TaxId, ERozpoznajKontrahentaWg.NIP);
                         // An ERP id below 1 means the partner's NIP was not found, and that
@@ -393,7 +393,7 @@ namespace erpLinker.Dokumenty
                         }
 
                         List<DbRetUni> docList = UstawieniaGlobalne.ERPHelper.Dokumenty.ZnajdzFsDoWyslania(partnerId, dataOd);
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Znaleziono " + docList.Count + " faktur do wysyłki", ERodzajInfo._OP3));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Znaleziono " + docList.Count + " faktur do wysyłki", ERodzajInfo.Zwykly));
                         for (int d = 0; d < docList.Count; d++)
                         {
                             PreDokument preDoc = null;
@@ -413,7 +413,7 @@ namespace erpLinker.Dokumenty
                                 // flag is sent.
                                 if (preDoc.FlagaNazwa?.ToLower() == FlagiErpLinker.Pomin.ToLower())
                                 {
-                                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga(docList[d].Value + " - Pominięto ze względu na ustawioną flagę", ERodzajInfo._OP3));
+                                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga(docList[d].Value + " - Pominięto ze względu na ustawioną flagę", ERodzajInfo.Zwykly));
                                     continue;
                                 }
 
@@ -440,7 +440,7 @@ namespace erpLinker.Dokumenty
                                 // sync later reads it back as an int.
                                 try { UstawieniaGlobalne.ERPHelper.Dokumenty.DopiszPodTytul(docList[d].ID, sendSuccess.ToString()); }
                                 catch (Exception ex)
-                                { docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało sie dodać podtytułu z ID do FS " + docList[d].Value + " w Subiekcie - " + ex.Message, ERodzajInfo._WARN)); }
+                                { docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało sie dodać podtytułu z ID do FS " + docList[d].Value + " w Subiekcie - " + ex.Message, ERodzajInfo.Ostrzezenie)); }
                                 try
                                 {
                                     if (UstawieniaGlobalne.MozeFlagi)
@@ -450,17 +450,17 @@ namespace erpLinker.Dokumenty
                                 }
                                 catch (Exception) { }
 
-                                docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Dodano dokument " + docList[d].Value + " do serwisu", ERodzajInfo._OK));
+                                docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Dodano dokument " + docList[d].Value + " do serwisu", ERodzajInfo.Sukces));
                             }
-                            else docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało się pobrać poprawnie dokumentu " + docList[d].Value + " z bazy Subiekta", ERodzajInfo._BLAD));
+                            else docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało się pobrać poprawnie dokumentu " + docList[d].Value + " z bazy Subiekta", ERodzajInfo.Blad));
 
-                            docsSyncBgWorker.ReportProgress(EltarelFunkcje.LiczProcent(d, docList.Count));
+                            docsSyncBgWorker.ReportProgress(EltarelFunkcje.LiczProcent(d + 1, docList.Count));
                         }
                         GC.Collect();
                     }
                     catch (Exception ex)
                     {
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji wysyłania faktur dla partnera na dokumencie: " + partnerList[j].Name + " (" + partnerList[j].TaxId + "): " + ex.Message, ERodzajInfo._BLAD));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji wysyłania faktur dla partnera na dokumencie: " + partnerList[j].Name + " (" + partnerList[j].TaxId + "): " + ex.Message, ERodzajInfo.Blad));
                     }
 
                     docsSyncBgWorker.ReportProgress(EltarelFunkcje.LiczProcent(Idx, Suma));
@@ -479,12 +479,12 @@ namespace erpLinker.Dokumenty
             {
                 try
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag FS podmiotu", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag FS podmiotu", ERodzajInfo.Naglowek));
                     UstawieniaGlobalne.ERPHelper.Dokumenty.UzupelnijFlagi_FS();
                 }
                 catch (Exception ex)
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag FS podmiotu: " + ex.Message, ERodzajInfo._BLAD));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag FS podmiotu: " + ex.Message, ERodzajInfo.Blad));
                 }
 
                 // pakiet is dereferenced here. DoWork reaches this only after a non-null package
@@ -524,7 +524,7 @@ namespace erpLinker.Dokumenty
                     }
                     catch (Exception ex)
                     {
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na dokumencie " + listDok[i].Value + ": " + ex.Message, ERodzajInfo._BLAD));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na dokumencie " + listDok[i].Value + ": " + ex.Message, ERodzajInfo.Blad));
                     }
                     finally
                     {
@@ -543,12 +543,12 @@ namespace erpLinker.Dokumenty
             {
                 try
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag ZK podmiotu", ERodzajInfo._OP));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Sprawdzanie flag ZK podmiotu", ERodzajInfo.Naglowek));
                     UstawieniaGlobalne.ERPHelper.Dokumenty.UzupelnijFlagi_ZK();
                 }
                 catch (Exception ex)
                 {
-                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag ZK podmiotu: " + ex.Message, ERodzajInfo._BLAD));
+                    docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas uzupełniania flag ZK podmiotu: " + ex.Message, ERodzajInfo.Blad));
                 }
 
                 DateTime dataOd = DateTime.Now.AddDays(-pakiet.DocumentsBackupDays);
@@ -585,7 +585,7 @@ namespace erpLinker.Dokumenty
                     }
                     catch (Exception ex)
                     {
-                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na dokumencie " + listDok[i].Value + ": " + ex.Message, ERodzajInfo._BLAD));
+                        docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd podczas operacji na dokumencie " + listDok[i].Value + ": " + ex.Message, ERodzajInfo.Blad));
                     }
                     finally
                     {
@@ -606,8 +606,8 @@ namespace erpLinker.Dokumenty
                 ustawieniaPartnera = new OdbiorcaUstawienia();
             }
 
-            // Contractors are always matched by code here, whatever the partner settings say.
-            UstawieniaGlobalne.ERPHelper.Ustawienia.RozpoznajKhPo_GT = ERozpoznajKontrahentaWg.KodZModyfikacjami;
+            // Contractors are always matched by NIP here, the only customer field Konwertuj fills.
+            UstawieniaGlobalne.ERPHelper.Ustawienia.RozpoznajKhPo_GT = ERozpoznajKontrahentaWg.NIP;
             UstawieniaGlobalne.ERPHelper.Ustawienia.RozpoznajTwPo_GT = ustawieniaPartnera.SyncDocRozponawanieProduktow;
             UstawieniaGlobalne.ERPHelper.Ustawienia.GdyNieRozpoznanoTowaru = ustawieniaPartnera.SyncDocGdyNieZnalezionoTw;
             UstawieniaGlobalne.ERPHelper.Ustawienia.StatusZk = ustawieniaPartnera.SyncDocUstawStatusZk;
@@ -678,18 +678,18 @@ namespace erpLinker.Dokumenty
             }
             else
             {
-                WskazowkiPomoc.PobierzPomoc(textBlockPomocy, "Towary_Synchronizacja");
+                WskazowkiPomoc.PobierzPomoc(textBlockPomocy, "Dokumenty_Synchronizacja");
             }
         }
 
         private void labelWyslijSugestie_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            ZglosSugestieWindow okno = new ZglosSugestieWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Produkty");
+            ZglosSugestieWindow okno = new ZglosSugestieWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Dokumenty");
             okno.ShowDialog();
         }
         private void labelZglosBlad_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            ZglosBladWindow okno = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Produkty");
+            ZglosBladWindow okno = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Dokumenty");
             okno.ShowDialog();
         }
 

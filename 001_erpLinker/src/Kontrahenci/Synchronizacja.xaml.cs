@@ -97,7 +97,7 @@ namespace erpLinker.Kontrahenci
                     labelOpisPrac.Content = "Do następnej synchronizacji zostało: " + sCzas;
                 }), Array.Empty<object>());
                 if (UstawieniaGlobalne.DevMode)
-                    Console.WriteLine("Timer prod: " + sCzas);
+                    Console.WriteLine("Timer kh: " + sCzas);
             }
         }
 
@@ -116,7 +116,7 @@ namespace erpLinker.Kontrahenci
                 {
                     // Progress -2 is outside 0..100, so ProgressChanged logs the message and
                     // leaves the bar as it is.
-                    khSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START wysyłania kontrahentów do serwisu", ERodzajInfo.Info)); //Raportujemy start wysyłania
+                    khSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START wysyłania kontrahentów do serwisu", ERodzajInfo.Naglowek)); //Raportujemy start wysyłania
 
                     #region Pobieranie informacji o pakiecie
                     try
@@ -148,7 +148,7 @@ namespace erpLinker.Kontrahenci
                         var idKontrahentow = UstawieniaGlobalne.ERPHelper.Klienci.PobierzKhDoEksportu();
                         Suma = idKontrahentow.Count;
                         Idx = 0;
-                        khSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Produktów do wysłania: " + Suma, ERodzajInfo.Szczegoly)); //Raport
+                        khSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Kontrahentów do wysłania: " + Suma, ERodzajInfo.Zwykly)); //Raport
                         // A cancel seen here throws, so the outer catch treats it like a failure:
                         // a 59-second retry and a reconnect attempt follow.
                         if (khSyncBgWorker.CancellationPending) throw new Exception("Zatrzymano przez użytkownika");
@@ -201,8 +201,8 @@ namespace erpLinker.Kontrahenci
                                     {
                                         // Type values 1 to 4 map to detail, success, error and
                                         // warning entries; any other type is ignored.
-                                        if (item.Type == 1) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Szczegoly));
-                                        else if (item.Type == 2) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Ok));
+                                        if (item.Type == 1) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Zwykly));
+                                        else if (item.Type == 2) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Sukces));
                                         else if (item.Type == 3) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Blad));
                                         else if (item.Type == 4) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(item.Message, ERodzajInfo.Ostrzezenie));
                                     }
@@ -264,7 +264,7 @@ namespace erpLinker.Kontrahenci
                 // The closing line is logged only under the same conditions that allowed the run
                 // to start.
                 if (UIManager.Ustawienia.Kh_Synchronizuj && UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione) khSyncBgWorker.ReportProgress(0, new WiadomoscLoga(
-                    "ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo.Info)); //Raportowanie, że zakończono pracę
+                    "ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo.Naglowek)); //Raportowanie, że zakończono pracę
 
                 if (!UstawieniaGlobalne.ApiPolaczone) TryReconnectApi = true; //Jak nie połączono z API w wątku, to spróbuj połączyć ponownie
             }
@@ -357,7 +357,7 @@ namespace erpLinker.Kontrahenci
 
         private void labelZglosBlad_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            var bladWindow = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Kontrahneci");
+            var bladWindow = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Kontrahenci");
             bladWindow.ShowDialog();
         }
 

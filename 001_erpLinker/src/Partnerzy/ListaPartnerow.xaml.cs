@@ -448,7 +448,7 @@ namespace erpLinker.Partnerzy
 
             // Selects the radio button matching the saved price kind; the radios share one group,
             // so checking one clears the others and radio_Checked enables only its input.
-            if (partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.Poziom_Cenowy)
+            if (partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.Cennik)
             {
               radioIndywidualneCenyCennik.IsChecked = true;
 
@@ -474,7 +474,7 @@ namespace erpLinker.Partnerzy
               radioIndywidualneCenyNarzut.IsChecked = true;
               textBoxSyncProduktowIndywidualneCenyNarzut.Text = partnerSettings.UstawieniaCenIndywidualnych.SyncProdCenyNarzut == null ? "0" : partnerSettings.UstawieniaCenIndywidualnych.SyncProdCenyNarzut.ToString();
             }
-            else if (partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.NarzutDoCenyKartotekowej)
+            else if (partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.NarzutDoKartotekowej)
             {
               radioIndywidualneCenyNarzutDoKartotekowej.IsChecked = true;
               // This kind reads SyncProdCenyNarzut, the same field used by plain Narzut; only the
@@ -627,7 +627,7 @@ namespace erpLinker.Partnerzy
 
       if (radioIndywidualneCenyCennik.IsChecked == true)
       {
-        partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych = ERodzajCenIndywidualnych.Poziom_Cenowy;
+        partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych = ERodzajCenIndywidualnych.Cennik;
         // Stores the displayed price list name, which the load method matches case-insensitively
         // against Cenniki.Nazwa.
         partnerSettings.UstawieniaCenIndywidualnych.SyncProdCenyCennik = comboBoxCenniki.Text;
@@ -650,7 +650,7 @@ namespace erpLinker.Partnerzy
       }
       else if (radioIndywidualneCenyNarzutDoKartotekowej.IsChecked == true)
       {
-        partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych = ERodzajCenIndywidualnych.NarzutDoCenyKartotekowej;
+        partnerSettings.UstawieniaCenIndywidualnych.RodzajCenIndywidualnych = ERodzajCenIndywidualnych.NarzutDoKartotekowej;
 
         // Shares SyncProdCenyNarzut with the plain Narzut option, overwriting whatever that option
         // had stored.
@@ -663,8 +663,8 @@ namespace erpLinker.Partnerzy
 
     /// <summary>
     /// Duplicates are checked against the last downloaded list; stored values are trimmed and
-    /// lowercased, entered values have spaces removed and are lowercased, so "123 456 78 90"
-    /// matches a stored "1234567890".
+    /// lowercased, the entered NIP and token have spaces removed and are lowercased, so
+    /// "123 456 78 90" matches a stored "1234567890"; the entered name is only trimmed.
     /// </summary>
     private void buttonDodajPartnera_Click(object sender, System.Windows.RoutedEventArgs e)
     {
@@ -678,8 +678,8 @@ namespace erpLinker.Partnerzy
           // catch shows the error without adding anything.
           if (listaPartnerow.Any(x => x.TaxId.ToLower().Trim() == dodajPartneraForm.textBoxNip.Text.Replace(" ", "").ToLower()))
             throw new Exception("Partner o tym nr NIP jest już dodany");
-          if (listaPartnerow.Any(x => x.Name.ToLower().Trim() == dodajPartneraForm.textBoxNazwa.Text.Replace(" ", "").ToLower()))
-            throw new Exception("Partner o tym nr NIP jest już dodany");
+          if (listaPartnerow.Any(x => x.Name.ToLower().Trim() == dodajPartneraForm.textBoxNazwa.Text.Trim().ToLower()))
+            throw new Exception("Partner o tej nazwie jest już dodany");
           if (listaPartnerow.Any(x => x.ConnKey.ToString().ToLower().Trim() == dodajPartneraForm.textBoxToken.Text.Replace(" ", "").ToLower()))
             throw new Exception("Partner o takim TOKENIE jest już dodany");
 

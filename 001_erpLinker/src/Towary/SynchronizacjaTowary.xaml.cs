@@ -98,7 +98,7 @@ namespace erpLinker.Towary
                 // countdown.
                 if (UIManager.Ustawienia.Prod_Synchronizuj && UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione)
                 {
-                    prodSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START wysyłania produktów do serwisu", ERodzajInfo.Nawiazanie_polaczenia));
+                    prodSyncBgWorker.ReportProgress(-2, new WiadomoscLoga("START wysyłania produktów do serwisu", ERodzajInfo.Naglowek));
 
                     //pobierz informacje o pakiecie
                     try
@@ -152,7 +152,7 @@ namespace erpLinker.Towary
 
                         List<int> products = UstawieniaGlobalne.ERPHelper.Towary.PobierzTowaryDoEksportu(UIManager.Ustawienia.Prod_WysylajProdukty, UIManager.Ustawienia.Prod_WysylajProdukty_Cecha);
                         Suma = products.Count;
-                        prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Produktów do wysłania: " + Suma.ToString(), ERodzajInfo.Informacja));
+                        prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Produktów do wysłania: " + Suma.ToString(), ERodzajInfo.Zwykly));
 
                         // A stop requested before sending begins turns into an exception, so it is
                         // logged as an error and the next attempt comes in 59 seconds.
@@ -280,7 +280,7 @@ namespace erpLinker.Towary
                                         foreach (LogInfo log in UstawieniaGlobalne.ApiHelper.ProductsManager.Send(productsApi))
                                         {
                                             if (log.Type == 1)
-                                                prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Informacja));
+                                                prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Zwykly));
                                             else if (log.Type == 2)
                                                 prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Ostrzezenie));
                                             else if (log.Type == 3)
@@ -368,7 +368,7 @@ namespace erpLinker.Towary
                 }
 
                 if (UIManager.Ustawienia.Prod_Synchronizuj && UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione)
-                    prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo.Nawiazanie_polaczenia));
+                    prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("ZAKOŃCZONO - następna synchronizacja za " + EltarelFunkcje.FormatujCzas(timer_Sekund), ERodzajInfo.Naglowek));
                 // A lost API connection always asks for a reconnect, whatever happened above.
                 // RunWorkerCompleted acts on this flag on the UI thread.
                 if (!UstawieniaGlobalne.ApiPolaczone)
@@ -487,11 +487,11 @@ namespace erpLinker.Towary
                     };
 
                     //wyślij i przejdź przez wyniki
-                    prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Wysyłanie cen indywidualnych dla Odbiorcy: " + partners[i].Nazwa, ERodzajInfo.Informacja));
+                    prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Wysyłanie cen indywidualnych dla Odbiorcy: " + partners[i].Nazwa, ERodzajInfo.Zwykly));
                     foreach (LogInfo log in UstawieniaGlobalne.ApiHelper.ProductsManager.SendPartnerPrices(p))
                     {
                         if (log.Type == 1)
-                            prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Informacja));
+                            prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Zwykly));
                         else if (log.Type == 2)
                             prodSyncBgWorker.ReportProgress(0, new WiadomoscLoga(log.Message, ERodzajInfo.Ostrzezenie));
                         else if (log.Type == 3)

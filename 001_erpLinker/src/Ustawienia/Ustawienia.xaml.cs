@@ -181,19 +181,19 @@ namespace erpLinker.Ustawienia
                         {
                             radioWszystkie.IsChecked = true;
                         }
-                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoSklepu)
+                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoSklepuInternetowego)
                         {
                             radioDoSklepu.IsChecked = true;
                         }
-                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoAukcyjnego)
+                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoSerwisuAukcyjnego)
                         {
                             radioDoAukcyjnego.IsChecked = true;
                         }
-                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoMobilnej)
+                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.DoSprzedazyMobilnej)
                         {
                             radioDoMobilnej.IsChecked = true;
                         }
-                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.ZCechy)
+                        else if (UIManager.Ustawienia.Prod_WysylajProdukty == EWysylajTowary.ZCecha)
                         {
                             radioZCecha.IsChecked = true;
                             // This only sets the text, because the feature list has not been
@@ -356,19 +356,19 @@ namespace erpLinker.Ustawienia
                 }
                 else if (radioDoSklepu.IsChecked == true)
                 {
-                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoSklepu;
+                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoSklepuInternetowego;
                 }
                 else if (radioDoAukcyjnego.IsChecked == true)
                 {
-                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoAukcyjnego;
+                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoSerwisuAukcyjnego;
                 }
                 else if (radioDoMobilnej.IsChecked == true)
                 {
-                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoMobilnej;
+                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.DoSprzedazyMobilnej;
                 }
                 else if (radioZCecha.IsChecked == true)
                 {
-                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.ZCechy;
+                    UIManager.Ustawienia.Prod_WysylajProdukty = EWysylajTowary.ZCecha;
                 }
                 // The feature name is written even when another filter is selected.
                 UIManager.Ustawienia.Prod_WysylajProdukty_Cecha = comboBoxCechy.Text;
@@ -399,15 +399,16 @@ namespace erpLinker.Ustawienia
                 MessageBox.Show("Ustawienia zostały zapisane pomyśłnie", "Zapisano", MessageBoxButton.OK, MessageBoxImage.Information);
 
                 // timery - sprawdzenie czy ustawienia nie wymuszają szybszej aktualizacji timera
-                if (SynchroKontrahentowWindow.timer_Sekund >= UIManager.Ustawienia.Kh_SynchronizujInterwal)
-                    SynchroKontrahentowWindow.timer_Sekund = UIManager.Ustawienia.Kh_SynchronizujInterwal;
-                // The timers are only ever shortened, never lengthened. If a timer's count is at
-                // or above the newly saved interval, it is clamped to that interval. Example:
-                // count 30, interval saved as 10 gives count 10; count 5 stays 5.
-                if (SynchroTowaryWindow.timer_Sekund >= UIManager.Ustawienia.Prod_SynchronizujInterwal)
-                    SynchroTowaryWindow.timer_Sekund = UIManager.Ustawienia.Prod_SynchronizujInterwal;
-                if (SynchroDokumentowWindow.timer_Sekund >= UIManager.Ustawienia.Doc_SynchronizujInterwal)
-                    SynchroDokumentowWindow.timer_Sekund = UIManager.Ustawienia.Doc_SynchronizujInterwal;
+                if (SynchroKontrahentowWindow.timer_Sekund >= UIManager.Ustawienia.Kh_SynchronizujInterwal * 60)
+                    SynchroKontrahentowWindow.timer_Sekund = UIManager.Ustawienia.Kh_SynchronizujInterwal * 60;
+                // The timers are only ever shortened, never lengthened. If a timer's count (in
+                // seconds) is at or above the newly saved interval (in minutes), it is clamped to
+                // that interval. Example: count 900, interval saved as 10 gives count 600; count
+                // 500 stays 500.
+                if (SynchroTowaryWindow.timer_Sekund >= UIManager.Ustawienia.Prod_SynchronizujInterwal * 60)
+                    SynchroTowaryWindow.timer_Sekund = UIManager.Ustawienia.Prod_SynchronizujInterwal * 60;
+                if (SynchroDokumentowWindow.timer_Sekund >= UIManager.Ustawienia.Doc_SynchronizujInterwal * 60)
+                    SynchroDokumentowWindow.timer_Sekund = UIManager.Ustawienia.Doc_SynchronizujInterwal * 60;
 
                 // uruchomienie workerów
                 if (!UIManager.Ustawienia.Kh_Synchronizuj)

@@ -8,15 +8,6 @@
  * and resets the bars. LadujUstawienia fills the warehouse and category lists, and edytowany
  * records edits made while the control is shown.
  */
-using erpLinkerApiConn.WebRefs;
-using erpLinkerServer.sklepAPI;
-using erpLinkerServer.Zamowienia;
-using SGT.ErpLinker.Model;
-using SGT.ErpLinker.Model.Dostawa;
-using SGT.ErpLinker.Model.Koszyk;
-using SGT.ErpLinker.Model.Produkt;
-using SGT.ErpLinker.Model.Uzytkownik;
-using SGT.ErpLinker.Model.Walidacja;
 using NormeTor;
 using NormeTor.PreEncjeERP;
 using System;
@@ -87,7 +78,7 @@ namespace erpLinker.Zamowienia
         /// Handlers are attached before either worker can run; ReportProgress throws
         /// InvalidOperationException unless WorkerReportsProgress is true, and CancelAsync needs
         /// WorkerSupportsCancellation. The warehouse combo then yields Symbol and the category
-        /// combo yields ID as SelectedValue, while both show Nazwa.
+        /// combo yields ID as SelectedValue; the warehouse shows its Symbol, the category its Nazwa.
         /// </summary>
         public Synchronizacja()
         {
@@ -107,7 +98,7 @@ namespace erpLinker.Zamowienia
             WskazowkiPomoc.PobierzPomoc(this.textBlockPomocy, "Zamowienia", null);
 
             //Subiekt
-            this.comboBoxMagazyn.DisplayMemberPath = "Nazwa";
+            this.comboBoxMagazyn.DisplayMemberPath = "Symbol";
             this.comboBoxMagazyn.SelectedValuePath = "Symbol";
             this.comboBoxKategoria.DisplayMemberPath = "Nazwa";
             this.comboBoxKategoria.SelectedValuePath = "ID";
@@ -181,7 +172,7 @@ namespace erpLinker.Zamowienia
 
                     if (edytowany && sender != null)
                     {
-                        MessageBox.Show("Zmieniono ustawienia, ale ich nie zapisano. Czy zapisać te ustawienia przed synchronizacją?", "Czy zapisać ustawienia?", MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+                        action = MessageBox.Show("Zmieniono ustawienia, ale ich nie zapisano. Czy zapisać te ustawienia przed synchronizacją?", "Czy zapisać ustawienia?", MessageBoxButton.YesNoCancel, MessageBoxImage.Question) == MessageBoxResult.Cancel ? 1 : 0;
                     }
                     if (action != 0) { return; } //anulowano
                     
@@ -229,7 +220,7 @@ namespace erpLinker.Zamowienia
         {
             //label poczatkowy
             opisPrac = "Pobieranie ustawień synchronizacji...";
-            WiadomoscLoga wl = new WiadomoscLoga("Rozpoczęto import zamówień Prestashop -> Subiekt GT", ERodzajInfo.INFO);
+            WiadomoscLoga wl = new WiadomoscLoga("Rozpoczęto import zamówień Prestashop -> Subiekt GT", ERodzajInfo.Naglowek);
             this.apiToErpWorker.ReportProgress(1, wl);
         }
 
@@ -278,7 +269,7 @@ namespace erpLinker.Zamowienia
             this.subProductsProgressBar.Value = 0;
             this.opisLabel.Content = "Zakończono";
             this.buttonPobierzZamPo.Text = "ZATRZYMAJ";
-            FunkcjeUI.DodajLogListBox(this.listBoxLogi, new WiadomoscLoga("ZAKOŃCZONO", ERodzajInfo.INFO));
+            FunkcjeUI.DodajLogListBox(this.listBoxLogi, new WiadomoscLoga("ZAKOŃCZONO", ERodzajInfo.Naglowek));
         }
         #endregion
 
@@ -299,6 +290,9 @@ namespace erpLinker.Zamowienia
                     if (sender != null) MessageBox.Show("Uwaga!\n\nSfera Subiekta nie jest uruchomiona, więc moduł można traktować jedynie poglądowo.", "Brak sfery", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
+                UstawUI(false, this.buttonSyncStatusyZamowien.Name);
+                this.erpToApiWorker.RunWorkerAsync();
+                this.tabItemNexoSklep.IsSelected = true;
             }
             else
             {
@@ -325,7 +319,7 @@ namespace erpLinker.Zamowienia
             //label poczatkowy
             opisPracStatusy = "Pobieranie ustawień synchronizacji...";
 
-            WiadomoscLoga wl = new WiadomoscLoga("Rozpoczęto synchronizację zamówień Subiekt GT -> Prestashop", ERodzajInfo.INFO);
+            WiadomoscLoga wl = new WiadomoscLoga("Rozpoczęto synchronizację zamówień Subiekt GT -> Prestashop", ERodzajInfo.Naglowek);
             this.erpToApiWorker.ReportProgress(1, wl);
         }
 
@@ -336,13 +330,13 @@ namespace erpLinker.Zamowienia
         /// </summary>
         private void erpToApiWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
+            this.labelStatusy.Content = opisPracStatusy;
+
             if (orderStatusSum > 0)
             {
                 this.labelStatusy.Content += " (" + orderStatusIdx.ToString() + "/" + orderStatusSum.ToString() + ")";
                 this.progressBarStatusy.Value = orderStatusIdx * 100 / orderStatusSum;
             }
-
-            this.labelStatusy.Content = opisPracStatusy;
 
             if (e.UserState != null)
             {
@@ -368,7 +362,7 @@ namespace erpLinker.Zamowienia
             this.progressBarStatusy.Value = 0;
             this.labelStatusy.Content = "Zakończono";
             this.buttonStatusyZamPo.Text = "ZATRZYMAJ";
-            FunkcjeUI.DodajLogListBox(this.listBoxLogiNexoSklep, new WiadomoscLoga("ZAKOŃCZONO", ERodzajInfo.INFO));
+            FunkcjeUI.DodajLogListBox(this.listBoxLogiNexoSklep, new WiadomoscLoga("ZAKOŃCZONO", ERodzajInfo.Naglowek));
         }
         #endregion
         #endregion
@@ -533,9 +527,9 @@ namespace erpLinker.Zamowienia
 
         private void labelWyslijSugestie_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            // Passes NipPodmiotu and the section name "Dokumenty" to the form; ShowDialog blocks
+            // Passes NipPodmiotu and the section name "Zamowienia" to the form; ShowDialog blocks
             // until the window closes.
-            ZglosSugestieWindow sw = new ZglosSugestieWindow((UstawieniaGlobalne.ERPHelper.NipPodmiotu()), "Dokumenty");
+            ZglosSugestieWindow sw = new ZglosSugestieWindow((UstawieniaGlobalne.ERPHelper.NipPodmiotu()), "Zamowienia");
             sw.ShowDialog();
         }
 
@@ -543,7 +537,7 @@ namespace erpLinker.Zamowienia
         {
             // Opens the bug-report form with the same arguments as the suggestion form, also
             // modally.
-            ZglosBladWindow bw = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Dokumenty");
+            ZglosBladWindow bw = new ZglosBladWindow(UstawieniaGlobalne.ERPHelper.NipPodmiotu(), "Zamowienia");
             bw.ShowDialog();
         }
         #endregion Mouse

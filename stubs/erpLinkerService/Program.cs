@@ -1,0 +1,35 @@
+// Stand-in of the online trading service: starts the in-memory server (Serwer) on 127.0.0.1.
+using System;
+using System.Linq;
+using System.Threading;
+
+namespace erpLinkerService
+{
+    public static class Program
+    {
+        /// <summary>
+        /// Arguments: port, then one or more accounts "partnerCode:login:password".
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            int port;
+            if (args.Length < 2 || !int.TryParse(args[0], out port))
+            {
+                Console.Error.WriteLine("Użycie: erpLinkerService <port> <kod>:<login>:<hasło> [...]");
+                return 2;
+            }
+            Serwer serwer = new Serwer();
+            serwer.Start(port, args.Skip(1));
+            Console.WriteLine("Serwis na http://127.0.0.1:" + port + "/ (kont: " + serwer.Konta.Count + "); Ctrl+C kończy.");
+            ManualResetEvent koniec = new ManualResetEvent(false);
+            Console.CancelKeyPress += (s, e) =>
+            {
+                e.Cancel = true;
+                koniec.Set();
+            };
+            koniec.WaitOne();
+            serwer.Stop();
+            return 0;
+        }
+    }
+}
