@@ -100,7 +100,8 @@ namespace NormeTor
                 if (NormeTor.Ustawienia.IdRachunku > 0)
                     dok.RachunekBankowyId = NormeTor.Ustawienia.IdRachunku;
 
-                // UstawStatus, run later by the caller, sets the status again from StatusZk.
+                // The order's default status. UstawStatus, run later by the caller, replaces it when
+                // StatusZk is Rezerwuj or NieRezerwuj, so it holds with Zrealizowane.
                 if (typ == ETypDokumentu_HandloMag.ZK && NormeTor.Ustawienia.RezerwujStanyZK)
                     dok.StatusDokumentu = InsERT.SubiektDokumentStatusEnum.gtaSubiektDokumentStatusZarezerwowany;
             }
