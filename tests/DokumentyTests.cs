@@ -24,17 +24,7 @@ namespace Tests
             dokumenty = core.Dokumenty;
             core.Ustawienia = new Ustawienia();
             // More of the company's warehouses, added as in the ERP's own settings.
-            Sql("INSERT OR IGNORE INTO sl_Magazyn (mag_Id, mag_Symbol, mag_Nazwa, mag_Glowny) VALUES (2, 'MAG2', 'Drugi', 0), (3, 'MAG3', 'Trzeci', 0), (4, 'MAG4', 'Czwarty', 0)");
-        }
-
-        private void Sql(string sql)
-        {
-            ADODB.Command cmd = new ADODB.Command();
-            cmd.ActiveConnection = core.Sub.Baza.Polaczenie;
-            cmd.CommandText = sql;
-            object ile;
-            object par = Type.Missing;
-            cmd.Execute(out ile, ref par, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
+            erp.Sql("INSERT OR IGNORE INTO sl_Magazyn (mag_Id, mag_Symbol, mag_Nazwa, mag_Glowny) VALUES (2, 'MAG2', 'Drugi', 0), (3, 'MAG3', 'Trzeci', 0), (4, 'MAG4', 'Czwarty', 0)");
         }
 
         private static string Unikalny(string przedrostek)

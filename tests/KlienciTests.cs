@@ -16,11 +16,13 @@ namespace Tests
     /// </summary>
     public class KlienciTests : IClassFixture<ErpTestowy>
     {
+        private readonly ErpTestowy erp;
         private readonly NormeTorCore core;
         private readonly KlienciHelper klienci;
 
         public KlienciTests(ErpTestowy erp)
         {
+            this.erp = erp;
             core = erp.Core;
             klienci = core.Klienci;
             core.Ustawienia = new Ustawienia();
@@ -41,48 +43,9 @@ namespace Tests
             return id;
         }
 
-        private void Sql(string sql)
-        {
-            ADODB.Command cmd = new ADODB.Command();
-            cmd.ActiveConnection = core.Sub.Baza.Polaczenie;
-            cmd.CommandText = sql;
-            object ile;
-            object par = Type.Missing;
-            cmd.Execute(out ile, ref par, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
-        }
-
-        /// <summary>Posts progress at once, on the worker's thread.</summary>
-        private class Odrazu : SynchronizationContext
-        {
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                d(state);
-            }
-        }
-
-        /// <summary>Runs the job in a background worker, as the program does, and returns its log.</summary>
         private List<string> ZLogiem(Action praca)
         {
-            List<string> log = new List<string>();
-            BackgroundWorker w = new BackgroundWorker { WorkerReportsProgress = true };
-            ManualResetEventSlim koniec = new ManualResetEventSlim();
-            w.ProgressChanged += (s, e) => log.Add(((WiadomoscLoga)e.UserState).Wiadomosc);
-            w.DoWork += (s, e) => praca();
-            w.RunWorkerCompleted += (s, e) => koniec.Set();
-            SynchronizationContext poprzedni = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new Odrazu());
-            klienci.Worker = w;
-            try
-            {
-                w.RunWorkerAsync();
-                Assert.True(koniec.Wait(10000));
-            }
-            finally
-            {
-                klienci.Worker = null;
-                SynchronizationContext.SetSynchronizationContext(poprzedni);
-            }
-            return log;
+            return ErpTestowy.ZLogiem(w => klienci.Worker = w, praca);
         }
 
         [Fact]
@@ -300,7 +263,7 @@ namespace Tests
         [Fact]
         public void Dodaj_BezSymbolu_NadajeSymbolGdyAutoSymbolWlaczony()
         {
-            Sql("UPDATE kh_Parametr SET khp_SymbolAuto = 1");
+            erp.Sql("UPDATE kh_Parametr SET khp_SymbolAuto = 1");
             try
             {
                 PreKlient k = Firma("");
@@ -311,7 +274,7 @@ namespace Tests
             }
             finally
             {
-                Sql("UPDATE kh_Parametr SET khp_SymbolAuto = 0");
+                erp.Sql("UPDATE kh_Parametr SET khp_SymbolAuto = 0");
             }
         }
 
@@ -382,7 +345,7 @@ namespace Tests
         public void PobierzAdres_CzytaAdresZapisanyNaDokumencie()
         {
             // A document's address as the ERP keeps it.
-            Sql("INSERT INTO adr_Historia (adrh_Id, adrh_Nazwa, adrh_Ulica, adrh_NrDomu, adrh_NrLokalu, adrh_Kod, adrh_Miejscowosc, adrh_IdPanstwo, adrh_Telefon) "
+            erp.Sql("INSERT INTO adr_Historia (adrh_Id, adrh_Nazwa, adrh_Ulica, adrh_NrDomu, adrh_NrLokalu, adrh_Kod, adrh_Miejscowosc, adrh_IdPanstwo, adrh_Telefon) "
                 + "VALUES (900, 'Odbiorca', 'Polna', '5', '', '00-001', 'Warszawa', 2, '22 000 00 00')");
 
             PreAdres a = klienci.PobierzAdres(900);

@@ -16,11 +16,13 @@ namespace Tests
     /// </summary>
     public class TowaryTests : IClassFixture<ErpTestowy>
     {
+        private readonly ErpTestowy erp;
         private readonly NormeTorCore core;
         private readonly TowaryHelper towary;
 
         public TowaryTests(ErpTestowy erp)
         {
+            this.erp = erp;
             core = erp.Core;
             towary = core.Towary;
             core.Ustawienia = new Ustawienia();
@@ -43,54 +45,15 @@ namespace Tests
             return id;
         }
 
-        private void Sql(string sql)
-        {
-            ADODB.Command cmd = new ADODB.Command();
-            cmd.ActiveConnection = core.Sub.Baza.Polaczenie;
-            cmd.CommandText = sql;
-            object ile;
-            object par = Type.Missing;
-            cmd.Execute(out ile, ref par, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
-        }
-
         /// <summary>The product card as the library's TwManager gives it.</summary>
         private dynamic Wczytaj(int id)
         {
             return ((dynamic)towary).TwManager.Wczytaj(id);
         }
 
-        /// <summary>Posts progress at once, on the worker's thread.</summary>
-        private class Odrazu : SynchronizationContext
-        {
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                d(state);
-            }
-        }
-
-        /// <summary>Runs the job in a background worker, as the program does, and returns its log.</summary>
         private List<string> ZLogiem(Action praca)
         {
-            List<string> log = new List<string>();
-            BackgroundWorker w = new BackgroundWorker { WorkerReportsProgress = true };
-            ManualResetEventSlim koniec = new ManualResetEventSlim();
-            w.ProgressChanged += (s, e) => log.Add(((WiadomoscLoga)e.UserState).Wiadomosc);
-            w.DoWork += (s, e) => praca();
-            w.RunWorkerCompleted += (s, e) => koniec.Set();
-            SynchronizationContext poprzedni = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new Odrazu());
-            towary.Worker = w;
-            try
-            {
-                w.RunWorkerAsync();
-                Assert.True(koniec.Wait(10000));
-            }
-            finally
-            {
-                towary.Worker = null;
-                SynchronizationContext.SetSynchronizationContext(poprzedni);
-            }
-            return log;
+            return ErpTestowy.ZLogiem(w => towary.Worker = w, praca);
         }
 
         [Fact]
@@ -198,7 +161,7 @@ namespace Tests
         [Fact]
         public void Dodaj_BezSymboluGdyAutoSymbolWlaczony()
         {
-            Sql("UPDATE tw_Parametr SET twp_SymbolAuto = 1");
+            erp.Sql("UPDATE tw_Parametr SET twp_SymbolAuto = 1");
             try
             {
                 Assert.True(towary.CzyWlaczonyAutoSymbol());
@@ -211,7 +174,7 @@ namespace Tests
             }
             finally
             {
-                Sql("UPDATE tw_Parametr SET twp_SymbolAuto = 0");
+                erp.Sql("UPDATE tw_Parametr SET twp_SymbolAuto = 0");
             }
         }
 
@@ -418,8 +381,8 @@ namespace Tests
             core.Ustawienia.Towary_UstawZnacznikDoSklepu = false;
             int zwykly = Dodaj(Nowy("EKSP-2"));
             int zablokowany = Dodaj(Nowy("EKSP-3"));
-            Sql("UPDATE tw__Towar SET tw_SerwisAukcyjny = 1, tw_SprzedazMobilna = 1 WHERE tw_Id = " + zwykly);
-            Sql("UPDATE tw__Towar SET tw_Zablokowany = 1 WHERE tw_Id = " + zablokowany);
+            erp.Sql("UPDATE tw__Towar SET tw_SerwisAukcyjny = 1, tw_SprzedazMobilna = 1 WHERE tw_Id = " + zwykly);
+            erp.Sql("UPDATE tw__Towar SET tw_Zablokowany = 1 WHERE tw_Id = " + zablokowany);
 
             List<int> wszystkie = towary.PobierzTowaryDoEksportu(EWysylajTowary.Wszystkie, null);
             Assert.Contains(doSklepu, wszystkie);
