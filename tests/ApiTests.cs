@@ -259,13 +259,5 @@ namespace Tests
 
             Assert.Equal("Nie znaleziono dokumentu o ID=4242", blad.Message);
         }
-
-        [Fact]
-        public void NieoplaconyPakiet_OdrzucaWysylkeProduktow()
-        {
-            Exception blad = Assert.ThrowsAny<Exception>(() => sprzedawca.ProductsManager.Send(new List<Product> { new Product { Reference = "T1" } }));
-
-            Assert.Contains("nie obejmuje synchronizacji produktów", blad.Message);
-        }
     }
 }

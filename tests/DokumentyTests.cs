@@ -127,7 +127,8 @@ namespace Tests
             Assert.Equal(3m, core.Towary.PobierzStan(IdTowaru(t), "MAG"));
             Assert.Equal(2m, core.Towary.PobierzStan(IdTowaru(t), 2));
         }
-            [Theory]
+
+        [Theory]
         [InlineData(ETypDokumentu_HandloMag.FSk)]
         [InlineData(ETypDokumentu_HandloMag.FZk)]
         public void Utworz_KorektyOdrzucone(ETypDokumentu_HandloMag typ)
