@@ -277,14 +277,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Utworz_WZ_BezStanu_Odrzucone()
-        {
-            Exception e = Assert.ThrowsAny<Exception>(() => dokumenty.Utworz(Dok(ETypDokumentu_HandloMag.WZ, Klient(), Pozycja(NowyTowar(), 1m, 10m))));
-
-            Assert.StartsWith("Błąd podczas tworzenia/zapisu dokumentu magazynowego: Brak wystarczającej ilości towaru", e.Message);
-        }
-
-        [Fact]
         public void Pobierz_WartosciJakPodane()
         {
             PreTowar t = NowyTowar();

@@ -28,12 +28,14 @@ namespace Tests
             Core.Uruchom(false, Folder, Baza);
         }
 
-        /// <summary>Runs SQL on the session's database, for rows and settings the ERP itself would hold.</summary>
-        public void Sql(string sql)
+        /// <summary>Runs SQL (with ? parameters) on the session's database, for rows and settings the ERP itself would hold.</summary>
+        public void Sql(string sql, params int[] parametry)
         {
             ADODB.Command cmd = new ADODB.Command();
             cmd.ActiveConnection = Core.Sub.Baza.Polaczenie;
             cmd.CommandText = sql;
+            foreach (int wartosc in parametry)
+                cmd.Parameters.Append(cmd.CreateParameter("p", ADODB.DataTypeEnum.adInteger, ADODB.ParameterDirectionEnum.adParamInput, 4, wartosc));
             object ile;
             object par = Type.Missing;
             cmd.Execute(out ile, ref par, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);

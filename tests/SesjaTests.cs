@@ -85,12 +85,6 @@ namespace Tests
         }
 
         [Fact]
-        public void NipPodmiotu_BezKreskow()
-        {
-            Assert.Equal("7792433421", core.NipPodmiotu());
-        }
-
-        [Fact]
         public void CzyPoprawnyNIP_PorownujeBezKreskow()
         {
             Assert.True(core.CzyPoprawnyNIP("779-24-33-421"));

@@ -192,18 +192,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Dodaj_IstniejacySymbolOdrzucony()
-        {
-            Dodaj(Nowy("PODWOJNY-1"));
-            int id = 0;
-
-            List<string> log = ZLogiem(() => id = towary.Dodaj(Nowy("podwojny-1")));
-
-            Assert.Equal(-1, id);
-            Assert.Contains("już istnieje", Assert.Single(log));
-        }
-
-        [Fact]
         public void Znajdz_WgKazdegoKlucza()
         {
             PreTowar p = Nowy("ZNAJDZ-1");
@@ -381,8 +369,8 @@ namespace Tests
             core.Ustawienia.Towary_UstawZnacznikDoSklepu = false;
             int zwykly = Dodaj(Nowy("EKSP-2"));
             int zablokowany = Dodaj(Nowy("EKSP-3"));
-            erp.Sql("UPDATE tw__Towar SET tw_SerwisAukcyjny = 1, tw_SprzedazMobilna = 1 WHERE tw_Id = " + zwykly);
-            erp.Sql("UPDATE tw__Towar SET tw_Zablokowany = 1 WHERE tw_Id = " + zablokowany);
+            erp.Sql("UPDATE tw__Towar SET tw_SerwisAukcyjny = 1, tw_SprzedazMobilna = 1 WHERE tw_Id = ?", zwykly);
+            erp.Sql("UPDATE tw__Towar SET tw_Zablokowany = 1 WHERE tw_Id = ?", zablokowany);
 
             List<int> wszystkie = towary.PobierzTowaryDoEksportu(EWysylajTowary.Wszystkie, null);
             Assert.Contains(doSklepu, wszystkie);

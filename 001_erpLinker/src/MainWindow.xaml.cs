@@ -287,9 +287,8 @@ namespace erpLinker
         }
 
         /// <summary>
-        /// Shows the installed version, points the newest-version link at the service named in the
-        /// settings, asks the service for the newest version off the UI thread, and colours the
-        /// labels by comparing the two. Element 0 of the result is the version
+        /// Shows the installed version, asks the service for the newest version off the UI thread,
+        /// and colours the labels by comparing the two. Element 0 of the result is the version
         /// string and element 1 is an optional note. Any failure leaves the placeholders as they
         /// are.
         /// </summary>
@@ -298,7 +297,6 @@ namespace erpLinker
             labelWersjaZainstalowana.Content = "1.0.0";
             try
             {
-                hyperLinkWersja.NavigateUri = new Uri(UIManager.Ustawienia.ApiProtocol + UIManager.Ustawienia.ApiAddress + "/");
                 string[] verInfo = await Task.Run(() => ApiZenrilor.PobierzInfoWersji("GT_S", "erpLinker"));
                 if (verInfo[0] != null)
                 {

@@ -38,7 +38,7 @@ namespace InsERT
                 throw new COMException("Nie można otworzyć bazy danych '" + baza + "' na serwerze '" + serwer + "'. Baza nie istnieje lub nie jest bazą podmiotu.", unchecked((int)0x80004005));
 
             ADODB.Connection pol = new ADODB.Connection();
-            pol.Open("Data Source=" + BazaStandIn.Plik(serwer, baza));
+            pol.Open("Data Source=" + BazaStandIn.Plik(serwer, baza) + ";Pooling=False");
             try
             {
                 if (!string.IsNullOrEmpty(Operator))

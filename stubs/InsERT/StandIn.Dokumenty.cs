@@ -200,7 +200,14 @@ namespace InsERT
             set { podtytul = value ?? ""; }
         }
 
-        public DateTime DataWystawienia { get; set; }
+        private DateTime dataWystawienia;
+
+        // The ERP keeps the issue date as a day, without the time.
+        public DateTime DataWystawienia
+        {
+            get { return dataWystawienia; }
+            set { dataWystawienia = value.Date; }
+        }
 
         public dynamic DataZakonczeniaDostawy
         {
@@ -528,7 +535,7 @@ namespace InsERT
         {
             SuPozycjaStandIn p = new SuPozycjaStandIn(dok);
             p.Jm = "szt.";
-            p.VatId = Convert.ToInt32(Sql.Wartosc(dok.Polaczenie, "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = '23'") ?? 0);
+            p.VatId = Convert.ToInt32(Sql.Wartosc(dok.Polaczenie, "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = @p0", "23") ?? 0);
             dok.ListaPozycji.Add(p);
             return p;
         }
@@ -597,25 +604,18 @@ namespace InsERT
             return Math.Round(w, 2, MidpointRounding.AwayFromZero);
         }
 
-        // The unit, VAT rate and price from the product's card; a card the stand-in cannot read
-        // leaves 'szt.', 23% and no price.
+        // The unit, VAT rate and price from the product's card ('szt.' and 23% where the card has none).
         internal void ZKartoteki(TowaryManager manager, int id, int poziomCeny)
         {
             Jm = "szt.";
-            VatId = Convert.ToInt32(Sql.Wartosc(Dokument.Polaczenie, "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = '23'") ?? 0);
-            try
-            {
-                Towar tw = (Towar)manager.Wczytaj(id);
-                if (tw.SprzedazJm is string jm && jm != "")
-                    Jm = jm;
-                if (!(tw.SprzedazVatId is DBNull) && tw.SprzedazVatId != null)
-                    VatId = Convert.ToInt32(tw.SprzedazVatId);
-                cenaNetto = poziomCeny > 0 ? Convert.ToDecimal(tw.Ceny[poziomCeny].Netto) : tw.CenaKartotekowa;
-                tw.Zamknij();
-            }
-            catch (Exception)
-            {
-            }
+            VatId = Convert.ToInt32(Sql.Wartosc(Dokument.Polaczenie, "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = @p0", "23") ?? 0);
+            Towar tw = (Towar)manager.Wczytaj(id);
+            if (tw.SprzedazJm is string jm && jm != "")
+                Jm = jm;
+            if (!(tw.SprzedazVatId is DBNull) && tw.SprzedazVatId != null)
+                VatId = Convert.ToInt32(tw.SprzedazVatId);
+            cenaNetto = poziomCeny > 0 ? Convert.ToDecimal(tw.Ceny[poziomCeny].Netto) : tw.CenaKartotekowa;
+            tw.Zamknij();
         }
 
         internal void UstawCeneNettoPo(decimal cena)

@@ -37,10 +37,7 @@ namespace erpLinkerService
         public int RozmiarStrony { get; set; } = 20;
 
         /// <summary>Newest version per "product/application": [0] the version, [1] a note.</summary>
-        public Dictionary<string, string[]> Wersje { get; } = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
-        {
-            ["GT_S/erpLinker"] = new string[] { "1.0.0", null },
-        };
+        public Dictionary<string, string[]> Wersje { get; } = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>Listens on http://127.0.0.1:port/ with accounts "partnerCode:login:password".</summary>
         public void Start(int port, IEnumerable<string> konta)
