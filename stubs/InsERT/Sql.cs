@@ -70,6 +70,24 @@ namespace InsERT
             }
         }
 
+        /// <summary>A row's or a VARIANT's value as text; null for NULL and DBNull.</summary>
+        public static string Tekst(object v)
+        {
+            return v == null || v is DBNull ? null : Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A row's or a VARIANT's value as a number; null for NULL and DBNull.</summary>
+        public static int? Liczba(object v)
+        {
+            return v == null || v is DBNull ? (int?)null : Convert.ToInt32(v, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An optional id as the ERP gives it: the number, or DBNull.Value when not set.</summary>
+        public static object LubDBNull(int? v)
+        {
+            return v.HasValue ? (object)v.Value : DBNull.Value;
+        }
+
         /// <summary>Takes the next id of a table from its ins_ident counter and moves the counter on.</summary>
         public static int NoweId(ADODB.Connection pol, string tabela)
         {

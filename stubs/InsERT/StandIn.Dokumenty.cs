@@ -217,16 +217,16 @@ namespace InsERT
 
         public dynamic KategoriaId
         {
-            get { return Wartosc(kategoriaId); }
-            set { kategoriaId = Liczba(value); }
+            get { return Sql.LubDBNull(kategoriaId); }
+            set { kategoriaId = Sql.Liczba(value); }
         }
 
         public dynamic KontrahentId
         {
-            get { return Wartosc(kontrahentId); }
+            get { return Sql.LubDBNull(kontrahentId); }
             set
             {
-                int? kh = Liczba(value);
+                int? kh = Sql.Liczba(value);
                 if (kh.HasValue && Sql.Wartosc(Polaczenie, "SELECT kh_Id FROM kh__Kontrahent WHERE kh_Id = @p0", kh.Value) == null)
                     throw new COMException("Kontrahent o identyfikatorze " + kh + " nie istnieje.", SuDokumentyManagerStandIn.E_FAIL);
                 kontrahentId = kh;
@@ -235,8 +235,8 @@ namespace InsERT
 
         public dynamic AdresDostawyId
         {
-            get { return Wartosc(adresDostawyId); }
-            set { adresDostawyId = Liczba(value); }
+            get { return Sql.LubDBNull(adresDostawyId); }
+            set { adresDostawyId = Sql.Liczba(value); }
         }
 
         public int MagazynNadawczyId { get; private set; }
@@ -329,11 +329,11 @@ namespace InsERT
 
         public dynamic PlatnoscRatyKwota { get { return raty; } set { raty = Convert.ToDecimal(value); } }
 
-        public dynamic PlatnoscKartaId { get { return Wartosc(kartaId); } set { kartaId = Liczba(value); } }
+        public dynamic PlatnoscKartaId { get { return Sql.LubDBNull(kartaId); } set { kartaId = Sql.Liczba(value); } }
 
-        public dynamic PlatnoscKredytId { get { return Wartosc(kredytId); } set { kredytId = Liczba(value); } }
+        public dynamic PlatnoscKredytId { get { return Sql.LubDBNull(kredytId); } set { kredytId = Sql.Liczba(value); } }
 
-        public dynamic PlatnoscRatyId { get { return Wartosc(ratyId); } set { ratyId = Liczba(value); } }
+        public dynamic PlatnoscRatyId { get { return Sql.LubDBNull(ratyId); } set { ratyId = Sql.Liczba(value); } }
 
         // Until a due date is given, the payment is due on the issue date.
         public dynamic PlatnoscKredytTermin
@@ -344,8 +344,8 @@ namespace InsERT
 
         public dynamic RachunekBankowyId
         {
-            get { return Wartosc(rachunekId); }
-            set { rachunekId = Liczba(value); }
+            get { return Sql.LubDBNull(rachunekId); }
+            set { rachunekId = Sql.Liczba(value); }
         }
 
         [JsonProperty] public int PoziomCenyId { get; set; }
@@ -474,16 +474,6 @@ namespace InsERT
                 Sql.Wykonaj(Polaczenie, "UPDATE tw_Stan SET st_Stan = st_Stan + @p2, st_StanRez = st_StanRez + @p3 WHERE st_TowId = @p0 AND st_MagId = @p1",
                     z.Key.Item1, z.Key.Item2, z.Value.Item1, z.Value.Item2);
             }
-        }
-
-        private static object Wartosc(int? w)
-        {
-            return w.HasValue ? (object)w.Value : DBNull.Value;
-        }
-
-        private static int? Liczba(object w)
-        {
-            return w == null || w is DBNull ? (int?)null : Convert.ToInt32(w);
         }
 
         private static DateTime? Data(object w)

@@ -279,21 +279,6 @@ namespace InsERT
             zamkniety = true;
         }
 
-        private static string Tekst(object v)
-        {
-            return v == null || v is DBNull ? null : Convert.ToString(v, CultureInfo.InvariantCulture);
-        }
-
-        private static int? Liczba(object v)
-        {
-            return v == null || v is DBNull ? (int?)null : Convert.ToInt32(v, CultureInfo.InvariantCulture);
-        }
-
-        private static object LubDBNull(int? v)
-        {
-            return v.HasValue ? (object)v.Value : DBNull.Value;
-        }
-
         public dynamic Identyfikator
         {
             get { return id == 0 ? (object)DBNull.Value : id; }
@@ -358,23 +343,23 @@ namespace InsERT
         public dynamic Uwagi
         {
             get { return d.Uwagi ?? ""; }
-            set { d.Uwagi = Tekst(value); }
+            set { d.Uwagi = Sql.Tekst(value); }
         }
 
         // Texts read back as "" when empty, ids as DBNull.
-        public dynamic Ulica { get { return glowny.Ulica ?? ""; } set { glowny.Ulica = Tekst(value); } }
+        public dynamic Ulica { get { return glowny.Ulica ?? ""; } set { glowny.Ulica = Sql.Tekst(value); } }
 
-        public dynamic NrDomu { get { return glowny.NrDomu ?? ""; } set { glowny.NrDomu = Tekst(value); } }
+        public dynamic NrDomu { get { return glowny.NrDomu ?? ""; } set { glowny.NrDomu = Sql.Tekst(value); } }
 
-        public dynamic NrLokalu { get { return glowny.NrLokalu ?? ""; } set { glowny.NrLokalu = Tekst(value); } }
+        public dynamic NrLokalu { get { return glowny.NrLokalu ?? ""; } set { glowny.NrLokalu = Sql.Tekst(value); } }
 
-        public dynamic KodPocztowy { get { return glowny.Kod ?? ""; } set { glowny.Kod = Tekst(value); } }
+        public dynamic KodPocztowy { get { return glowny.Kod ?? ""; } set { glowny.Kod = Sql.Tekst(value); } }
 
-        public dynamic Miejscowosc { get { return glowny.Miejscowosc ?? ""; } set { glowny.Miejscowosc = Tekst(value); } }
+        public dynamic Miejscowosc { get { return glowny.Miejscowosc ?? ""; } set { glowny.Miejscowosc = Sql.Tekst(value); } }
 
-        public dynamic Panstwo { get { return LubDBNull(glowny.Panstwo); } set { glowny.Panstwo = Liczba(value); } }
+        public dynamic Panstwo { get { return Sql.LubDBNull(glowny.Panstwo); } set { glowny.Panstwo = Sql.Liczba(value); } }
 
-        public dynamic Wojewodztwo { get { return LubDBNull(glowny.Wojewodztwo); } set { glowny.Wojewodztwo = Liczba(value); } }
+        public dynamic Wojewodztwo { get { return Sql.LubDBNull(glowny.Wojewodztwo); } set { glowny.Wojewodztwo = Sql.Liczba(value); } }
 
         public bool AdresDostawy
         {
@@ -388,19 +373,19 @@ namespace InsERT
             set { dostawy.Nazwa = value; }
         }
 
-        public dynamic AdrDostUlica { get { return dostawy.Ulica ?? ""; } set { dostawy.Ulica = Tekst(value); } }
+        public dynamic AdrDostUlica { get { return dostawy.Ulica ?? ""; } set { dostawy.Ulica = Sql.Tekst(value); } }
 
-        public dynamic AdrDostNrDomu { get { return dostawy.NrDomu ?? ""; } set { dostawy.NrDomu = Tekst(value); } }
+        public dynamic AdrDostNrDomu { get { return dostawy.NrDomu ?? ""; } set { dostawy.NrDomu = Sql.Tekst(value); } }
 
-        public dynamic AdrDostNrLokalu { get { return dostawy.NrLokalu ?? ""; } set { dostawy.NrLokalu = Tekst(value); } }
+        public dynamic AdrDostNrLokalu { get { return dostawy.NrLokalu ?? ""; } set { dostawy.NrLokalu = Sql.Tekst(value); } }
 
-        public dynamic AdrDostKodPocztowy { get { return dostawy.Kod ?? ""; } set { dostawy.Kod = Tekst(value); } }
+        public dynamic AdrDostKodPocztowy { get { return dostawy.Kod ?? ""; } set { dostawy.Kod = Sql.Tekst(value); } }
 
-        public dynamic AdrDostMiejscowosc { get { return dostawy.Miejscowosc ?? ""; } set { dostawy.Miejscowosc = Tekst(value); } }
+        public dynamic AdrDostMiejscowosc { get { return dostawy.Miejscowosc ?? ""; } set { dostawy.Miejscowosc = Sql.Tekst(value); } }
 
-        public dynamic AdrDostPanstwo { get { return LubDBNull(dostawy.Panstwo); } set { dostawy.Panstwo = Liczba(value); } }
+        public dynamic AdrDostPanstwo { get { return Sql.LubDBNull(dostawy.Panstwo); } set { dostawy.Panstwo = Sql.Liczba(value); } }
 
-        public dynamic AdrDostWojewodztwo { get { return LubDBNull(dostawy.Wojewodztwo); } set { dostawy.Wojewodztwo = Liczba(value); } }
+        public dynamic AdrDostWojewodztwo { get { return Sql.LubDBNull(dostawy.Wojewodztwo); } set { dostawy.Wojewodztwo = Sql.Liczba(value); } }
 
         public bool CrmAdresKorespondencyjny
         {
@@ -414,19 +399,19 @@ namespace InsERT
             set { koresp.Nazwa = value; }
         }
 
-        public dynamic CrmUlica { get { return koresp.Ulica ?? ""; } set { koresp.Ulica = Tekst(value); } }
+        public dynamic CrmUlica { get { return koresp.Ulica ?? ""; } set { koresp.Ulica = Sql.Tekst(value); } }
 
-        public dynamic CrmNrDomu { get { return koresp.NrDomu ?? ""; } set { koresp.NrDomu = Tekst(value); } }
+        public dynamic CrmNrDomu { get { return koresp.NrDomu ?? ""; } set { koresp.NrDomu = Sql.Tekst(value); } }
 
-        public dynamic CrmNrLokalu { get { return koresp.NrLokalu ?? ""; } set { koresp.NrLokalu = Tekst(value); } }
+        public dynamic CrmNrLokalu { get { return koresp.NrLokalu ?? ""; } set { koresp.NrLokalu = Sql.Tekst(value); } }
 
-        public dynamic CrmKodPocztowy { get { return koresp.Kod ?? ""; } set { koresp.Kod = Tekst(value); } }
+        public dynamic CrmKodPocztowy { get { return koresp.Kod ?? ""; } set { koresp.Kod = Sql.Tekst(value); } }
 
-        public dynamic CrmMiejscowosc { get { return koresp.Miejscowosc ?? ""; } set { koresp.Miejscowosc = Tekst(value); } }
+        public dynamic CrmMiejscowosc { get { return koresp.Miejscowosc ?? ""; } set { koresp.Miejscowosc = Sql.Tekst(value); } }
 
-        public dynamic CrmPanstwo { get { return LubDBNull(koresp.Panstwo); } set { koresp.Panstwo = Liczba(value); } }
+        public dynamic CrmPanstwo { get { return Sql.LubDBNull(koresp.Panstwo); } set { koresp.Panstwo = Sql.Liczba(value); } }
 
-        public dynamic CrmWojewodztwo { get { return LubDBNull(koresp.Wojewodztwo); } set { koresp.Wojewodztwo = Liczba(value); } }
+        public dynamic CrmWojewodztwo { get { return Sql.LubDBNull(koresp.Wojewodztwo); } set { koresp.Wojewodztwo = Sql.Liczba(value); } }
 
         public bool CrmZgodaMarketing
         {
@@ -446,21 +431,21 @@ namespace InsERT
             set { d.CrmZgodaOsobowe = value; }
         }
 
-        public dynamic GrupaId { get { return LubDBNull(d.GrupaId); } set { d.GrupaId = Liczba(value); } }
+        public dynamic GrupaId { get { return Sql.LubDBNull(d.GrupaId); } set { d.GrupaId = Sql.Liczba(value); } }
 
-        public dynamic BranzaId { get { return LubDBNull(d.BranzaId); } set { d.BranzaId = Liczba(value); } }
+        public dynamic BranzaId { get { return Sql.LubDBNull(d.BranzaId); } set { d.BranzaId = Sql.Liczba(value); } }
 
-        public dynamic DomyslnaWaluta { get { return LubDBNull(d.DomyslnaWaluta); } set { d.DomyslnaWaluta = Liczba(value); } }
+        public dynamic DomyslnaWaluta { get { return Sql.LubDBNull(d.DomyslnaWaluta); } set { d.DomyslnaWaluta = Sql.Liczba(value); } }
 
-        public dynamic DomyslnaTransVATSprzedaz { get { return LubDBNull(d.TransVatSp); } set { d.TransVatSp = Liczba(value); } }
+        public dynamic DomyslnaTransVATSprzedaz { get { return Sql.LubDBNull(d.TransVatSp); } set { d.TransVatSp = Sql.Liczba(value); } }
 
-        public dynamic DomyslnaTransVATSprzedazFW { get { return LubDBNull(d.TransVatSpFw); } set { d.TransVatSpFw = Liczba(value); } }
+        public dynamic DomyslnaTransVATSprzedazFW { get { return Sql.LubDBNull(d.TransVatSpFw); } set { d.TransVatSpFw = Sql.Liczba(value); } }
 
-        public dynamic DomyslnaTransVATZakup { get { return LubDBNull(d.TransVatZak); } set { d.TransVatZak = Liczba(value); } }
+        public dynamic DomyslnaTransVATZakup { get { return Sql.LubDBNull(d.TransVatZak); } set { d.TransVatZak = Sql.Liczba(value); } }
 
-        public dynamic DomyslnaTransVATZakupFW { get { return LubDBNull(d.TransVatZakFw); } set { d.TransVatZakFw = Liczba(value); } }
+        public dynamic DomyslnaTransVATZakupFW { get { return Sql.LubDBNull(d.TransVatZakFw); } set { d.TransVatZakFw = Sql.Liczba(value); } }
 
-        public dynamic RabatPrzySprzedazyId { get { return LubDBNull(d.RabatId); } set { d.RabatId = Liczba(value); } }
+        public dynamic RabatPrzySprzedazyId { get { return Sql.LubDBNull(d.RabatId); } set { d.RabatId = Sql.Liczba(value); } }
 
         public int PoziomCenPrzySprzedazyId
         {
@@ -480,7 +465,7 @@ namespace InsERT
             set { d.KredytProcent = value; }
         }
 
-        public dynamic KredytKupieckiTerminId { get { return LubDBNull(d.KredytTerminId); } set { d.KredytTerminId = Liczba(value); } }
+        public dynamic KredytKupieckiTerminId { get { return Sql.LubDBNull(d.KredytTerminId); } set { d.KredytTerminId = Sql.Liczba(value); } }
 
         public int KredytMaksLiczbaDniSpoznienia
         {
@@ -530,21 +515,21 @@ namespace InsERT
             set { d.PrzelewProcent = value; }
         }
 
-        public dynamic Pole1 { get { return d.Pola[0] ?? ""; } set { d.Pola[0] = Tekst(value); } }
+        public dynamic Pole1 { get { return d.Pola[0] ?? ""; } set { d.Pola[0] = Sql.Tekst(value); } }
 
-        public dynamic Pole2 { get { return d.Pola[1] ?? ""; } set { d.Pola[1] = Tekst(value); } }
+        public dynamic Pole2 { get { return d.Pola[1] ?? ""; } set { d.Pola[1] = Sql.Tekst(value); } }
 
-        public dynamic Pole3 { get { return d.Pola[2] ?? ""; } set { d.Pola[2] = Tekst(value); } }
+        public dynamic Pole3 { get { return d.Pola[2] ?? ""; } set { d.Pola[2] = Sql.Tekst(value); } }
 
-        public dynamic Pole4 { get { return d.Pola[3] ?? ""; } set { d.Pola[3] = Tekst(value); } }
+        public dynamic Pole4 { get { return d.Pola[3] ?? ""; } set { d.Pola[3] = Sql.Tekst(value); } }
 
-        public dynamic Pole5 { get { return d.Pola[4] ?? ""; } set { d.Pola[4] = Tekst(value); } }
+        public dynamic Pole5 { get { return d.Pola[4] ?? ""; } set { d.Pola[4] = Sql.Tekst(value); } }
 
-        public dynamic Pole6 { get { return d.Pola[5] ?? ""; } set { d.Pola[5] = Tekst(value); } }
+        public dynamic Pole6 { get { return d.Pola[5] ?? ""; } set { d.Pola[5] = Sql.Tekst(value); } }
 
-        public dynamic Pole7 { get { return d.Pola[6] ?? ""; } set { d.Pola[6] = Tekst(value); } }
+        public dynamic Pole7 { get { return d.Pola[6] ?? ""; } set { d.Pola[6] = Sql.Tekst(value); } }
 
-        public dynamic Pole8 { get { return d.Pola[7] ?? ""; } set { d.Pola[7] = Tekst(value); } }
+        public dynamic Pole8 { get { return d.Pola[7] ?? ""; } set { d.Pola[7] = Sql.Tekst(value); } }
 
         public KhTelefony Telefony
         {

@@ -200,21 +200,6 @@ namespace InsERT
             get { return tm.Polaczenie; }
         }
 
-        private static string Tekst(object v)
-        {
-            return v == null || v is DBNull ? null : Convert.ToString(v, CultureInfo.InvariantCulture);
-        }
-
-        private static int? Liczba(object v)
-        {
-            return v == null || v is DBNull ? (int?)null : Convert.ToInt32(v, CultureInfo.InvariantCulture);
-        }
-
-        private static object LubDBNull(int? v)
-        {
-            return v.HasValue ? (object)v.Value : DBNull.Value;
-        }
-
         public dynamic Identyfikator
         {
             get { return id; }
@@ -233,31 +218,31 @@ namespace InsERT
         public dynamic Opis
         {
             get { return opis ?? ""; }
-            set { opis = Tekst(value); }
+            set { opis = Sql.Tekst(value); }
         }
 
         public dynamic WWW
         {
             get { return d.WWW ?? ""; }
-            set { d.WWW = Tekst(value); }
+            set { d.WWW = Sql.Tekst(value); }
         }
 
         public dynamic Charakterystyka
         {
             get { return d.Charakterystyka ?? ""; }
-            set { d.Charakterystyka = Tekst(value); }
+            set { d.Charakterystyka = Sql.Tekst(value); }
         }
 
         public dynamic Uwagi
         {
             get { return d.Uwagi ?? ""; }
-            set { d.Uwagi = Tekst(value); }
+            set { d.Uwagi = Sql.Tekst(value); }
         }
 
         public dynamic GrupaId
         {
-            get { return LubDBNull(d.GrupaId); }
-            set { d.GrupaId = Liczba(value); }
+            get { return Sql.LubDBNull(d.GrupaId); }
+            set { d.GrupaId = Sql.Liczba(value); }
         }
 
         public bool DoSklepuInternetowego { get; set; }
@@ -265,7 +250,7 @@ namespace InsERT
         public dynamic PKWiU
         {
             get { return d.PKWiU ?? ""; }
-            set { d.PKWiU = Tekst(value); }
+            set { d.PKWiU = Sql.Tekst(value); }
         }
 
         public dynamic KontrolaTerminu
@@ -288,7 +273,7 @@ namespace InsERT
         public dynamic SWW
         {
             get { return d.SWW ?? ""; }
-            set { d.SWW = Tekst(value); }
+            set { d.SWW = Sql.Tekst(value); }
         }
 
         public bool PodlegaAkcyzie
@@ -305,38 +290,38 @@ namespace InsERT
 
         public dynamic PLU
         {
-            get { return LubDBNull(d.PLU); }
-            set { d.PLU = Liczba(value); }
+            get { return Sql.LubDBNull(d.PLU); }
+            set { d.PLU = Sql.Liczba(value); }
         }
 
         public dynamic SymbolUDostawcy
         {
             get { return symbolUDostawcy ?? ""; }
-            set { symbolUDostawcy = Tekst(value); }
+            set { symbolUDostawcy = Sql.Tekst(value); }
         }
 
         public dynamic KodUProducenta
         {
             get { return d.KodUProducenta ?? ""; }
-            set { d.KodUProducenta = Tekst(value); }
+            set { d.KodUProducenta = Sql.Tekst(value); }
         }
 
         public dynamic DostawcaId
         {
-            get { return LubDBNull(d.DostawcaId); }
-            set { d.DostawcaId = Liczba(value); }
+            get { return Sql.LubDBNull(d.DostawcaId); }
+            set { d.DostawcaId = Sql.Liczba(value); }
         }
 
         public dynamic ProducentId
         {
-            get { return LubDBNull(d.ProducentId); }
-            set { d.ProducentId = Liczba(value); }
+            get { return Sql.LubDBNull(d.ProducentId); }
+            set { d.ProducentId = Sql.Liczba(value); }
         }
 
         public dynamic SprzedazVatId
         {
-            get { return LubDBNull(d.SprzedazVatId); }
-            set { d.SprzedazVatId = Liczba(value); }
+            get { return Sql.LubDBNull(d.SprzedazVatId); }
+            set { d.SprzedazVatId = Sql.Liczba(value); }
         }
 
         public dynamic SprzedazJm
@@ -347,12 +332,12 @@ namespace InsERT
         public dynamic IntrastatKodWgCN
         {
             get { return d.IntrastatKodWgCN ?? ""; }
-            set { d.IntrastatKodWgCN = Tekst(value); }
+            set { d.IntrastatKodWgCN = Sql.Tekst(value); }
         }
 
         public dynamic IntrastatKrajPochodzeniaId
         {
-            get { return LubDBNull(d.IntrastatKrajPochodzeniaId); }
+            get { return Sql.LubDBNull(d.IntrastatKrajPochodzeniaId); }
         }
 
         public OznaczenieTowJpkVatEnum OznaczenieJpkVat
@@ -391,21 +376,21 @@ namespace InsERT
             set { d.Masa = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
-        public dynamic Pole1 { get { return d.Pola[0] ?? ""; } set { d.Pola[0] = Tekst(value); } }
+        public dynamic Pole1 { get { return d.Pola[0] ?? ""; } set { d.Pola[0] = Sql.Tekst(value); } }
 
-        public dynamic Pole2 { get { return d.Pola[1] ?? ""; } set { d.Pola[1] = Tekst(value); } }
+        public dynamic Pole2 { get { return d.Pola[1] ?? ""; } set { d.Pola[1] = Sql.Tekst(value); } }
 
-        public dynamic Pole3 { get { return d.Pola[2] ?? ""; } set { d.Pola[2] = Tekst(value); } }
+        public dynamic Pole3 { get { return d.Pola[2] ?? ""; } set { d.Pola[2] = Sql.Tekst(value); } }
 
-        public dynamic Pole4 { get { return d.Pola[3] ?? ""; } set { d.Pola[3] = Tekst(value); } }
+        public dynamic Pole4 { get { return d.Pola[3] ?? ""; } set { d.Pola[3] = Sql.Tekst(value); } }
 
-        public dynamic Pole5 { get { return d.Pola[4] ?? ""; } set { d.Pola[4] = Tekst(value); } }
+        public dynamic Pole5 { get { return d.Pola[4] ?? ""; } set { d.Pola[4] = Sql.Tekst(value); } }
 
-        public dynamic Pole6 { get { return d.Pola[5] ?? ""; } set { d.Pola[5] = Tekst(value); } }
+        public dynamic Pole6 { get { return d.Pola[5] ?? ""; } set { d.Pola[5] = Sql.Tekst(value); } }
 
-        public dynamic Pole7 { get { return d.Pola[6] ?? ""; } set { d.Pola[6] = Tekst(value); } }
+        public dynamic Pole7 { get { return d.Pola[6] ?? ""; } set { d.Pola[6] = Sql.Tekst(value); } }
 
-        public dynamic Pole8 { get { return d.Pola[7] ?? ""; } set { d.Pola[7] = Tekst(value); } }
+        public dynamic Pole8 { get { return d.Pola[7] ?? ""; } set { d.Pola[7] = Sql.Tekst(value); } }
 
         public decimal CenaKartotekowa
         {
@@ -630,16 +615,12 @@ namespace InsERT
             get { return string.IsNullOrEmpty(tw.KodPodstawowy) ? (object)DBNull.Value : tw.KodPodstawowy; }
             set
             {
-                string kod = Tekst(value);
+                string kod = Sql.Tekst(value);
                 tw.d.KodyDodatkowe.Remove(kod);
                 tw.KodPodstawowy = kod;
             }
         }
 
-        private static string Tekst(object v)
-        {
-            return v == null || v is DBNull ? null : (string)v;
-        }
     }
 
     public class TwKodKreskowyStandIn : TwKodKreskowy
