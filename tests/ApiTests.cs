@@ -187,28 +187,29 @@ namespace Tests
             Assert.Equal(new[] { "FS", "FS 1/2024", NipNabywcy, wyslany.Content }, new[] { odczytany.Type, odczytany.Number, odczytany.PartnerTaxId, odczytany.Content });
             Assert.Equal(wyslany.DocumentDate, odczytany.DocumentDate);
             Assert.Equal(EDocumentStatus.Active, odczytany.SenderStatus);
-            Assert.Empty(nabywca.DocumentsManager.GetNewOrders());
+            DocumentSimpleInfo zamowienie = nabywca.DocumentsManager.GetNewOrders().Single();
+            Assert.Equal(new object[] { id, "FS 1/2024", NipSprzedawcy }, new object[] { zamowienie.Id, zamowienie.Number, zamowienie.PartnerTaxId });
         }
 
         [Fact]
         public void Zamowienie_OdebraneZrealizowaneZafakturowane()
         {
             Polacz();
-            int id = nabywca.DocumentsManager.Send(Dokument("ZD", NipSprzedawcy, "ZD 7/2024"));
+            int id = sprzedawca.DocumentsManager.Send(Dokument("FS", NipNabywcy, "FS 7/2024"));
 
-            DocumentSimpleInfo nowe = sprzedawca.DocumentsManager.GetNewOrders().Single();
-            Document zamowienie = sprzedawca.DocumentsManager.Get(nowe.Id);
-            sprzedawca.DocumentsManager.SetReceived(nowe.Id);
-            EDocumentStatus poOdebraniu = nabywca.DocumentsManager.Get(id).SenderStatus;
-            sprzedawca.DocumentsManager.SetRealized(nowe.Id);
-            EDocumentStatus poRealizacji = nabywca.DocumentsManager.Get(id).SenderStatus;
-            sprzedawca.DocumentsManager.SetInvoiced(nowe.Id);
+            DocumentSimpleInfo nowe = nabywca.DocumentsManager.GetNewOrders().Single();
+            Document zamowienie = nabywca.DocumentsManager.Get(nowe.Id);
+            nabywca.DocumentsManager.SetReceived(nowe.Id);
+            EDocumentStatus poOdebraniu = sprzedawca.DocumentsManager.Get(id).SenderStatus;
+            nabywca.DocumentsManager.SetRealized(nowe.Id);
+            EDocumentStatus poRealizacji = sprzedawca.DocumentsManager.Get(id).SenderStatus;
+            nabywca.DocumentsManager.SetInvoiced(nowe.Id);
 
-            Assert.Equal(new object[] { id, "ZD 7/2024", "Nabywca", NipNabywcy }, new object[] { nowe.Id, nowe.Number, nowe.PartnerName, nowe.PartnerTaxId });
-            Assert.Equal(NipNabywcy, zamowienie.PartnerTaxId);
-            Assert.Contains("ZD 7/2024", zamowienie.Content);
-            Assert.Empty(sprzedawca.DocumentsManager.GetNewOrders());
-            Assert.Equal(new[] { EDocumentStatus.Received, EDocumentStatus.Done, EDocumentStatus.Archive }, new[] { poOdebraniu, poRealizacji, nabywca.DocumentsManager.Get(id).SenderStatus });
+            Assert.Equal(new object[] { id, "Sprzedawca" }, new object[] { nowe.Id, nowe.PartnerName });
+            Assert.Equal(NipSprzedawcy, zamowienie.PartnerTaxId);
+            Assert.Contains("FS 7/2024", zamowienie.Content);
+            Assert.Empty(nabywca.DocumentsManager.GetNewOrders());
+            Assert.Equal(new[] { EDocumentStatus.Received, EDocumentStatus.Done, EDocumentStatus.Archive }, new[] { poOdebraniu, poRealizacji, sprzedawca.DocumentsManager.Get(id).SenderStatus });
         }
 
         [Fact]

@@ -212,7 +212,7 @@ namespace erpLinkerService
                     return Usun(konto.Klienci);
 
                 case "GET/documents/new":
-                    return dokumenty.Where(d => d.Nadawca != konto && d.Status == "Active" && (string)d.Tresc["Type"] != "FS")
+                    return dokumenty.Where(d => d.Nadawca != konto && d.Status == "Active")
                         .Select(d => Widok(d, konto)).Where(w => w != null)
                         .Select(w => new JObject { ["Id"] = w["Id"], ["Number"] = w["Number"], ["PartnerName"] = w["PartnerName"], ["PartnerTaxId"] = w["PartnerTaxId"] })
                         .ToList();
