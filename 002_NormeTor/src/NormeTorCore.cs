@@ -59,7 +59,7 @@ namespace NormeTor
                 // The automation object is created by CLSID, so any failure here means the Sfera
                 // components are missing or not registered, and it is reported with its own
                 // message before any session exists.
-                Type classType = Type.GetTypeFromCLSID(new Guid("F8605331-7454-4A45-98DB-A69EBB3D2947")) ?? KlasyStandIn.WgClsid(new Guid("F8605331-7454-4A45-98DB-A69EBB3D2947"));
+                Type classType = KlasyStandIn.WgClsid(new Guid("F8605331-7454-4A45-98DB-A69EBB3D2947")) ?? Type.GetTypeFromCLSID(new Guid("F8605331-7454-4A45-98DB-A69EBB3D2947"));
                 gt = Activator.CreateInstance(classType) as InsERT.GT;
                 gt.Produkt = ProduktEnum.gtaProduktSubiekt;
             }
@@ -100,7 +100,7 @@ namespace NormeTor
                         gt.Uzytkownik = DB_user;
                         gt.UzytkownikHaslo = DB_pass;
                     }
-                    Type dodTypeRef = Type.GetTypeFromCLSID(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE")) ?? KlasyStandIn.WgClsid(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE"));
+                    Type dodTypeRef = KlasyStandIn.WgClsid(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE")) ?? Type.GetTypeFromCLSID(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE"));
                     InsERT.Dodatki dodatki = (InsERT.Dodatki)Activator.CreateInstance(dodTypeRef);
 
                     // The operator is set only when a name is given; otherwise the launch uses

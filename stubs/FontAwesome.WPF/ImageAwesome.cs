@@ -3,6 +3,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
+using System.Windows.Media;
 
 [assembly: XmlnsDefinition("http://schemas.fontawesome.io/icons/", "FontAwesome.WPF")]
 
@@ -21,6 +22,14 @@ namespace FontAwesome.WPF
 
     public class ImageAwesome : Image
     {
+        /// <summary>
+        /// A transparent square stretched to the control's size, so the control takes mouse clicks.
+        /// </summary>
+        public ImageAwesome()
+        {
+            Source = new DrawingImage(new GeometryDrawing(Brushes.Transparent, null, new RectangleGeometry(new Rect(0, 0, 1, 1))));
+        }
+
         public static readonly DependencyProperty IconProperty =
             DependencyProperty.Register("Icon", typeof(FontAwesomeIcon), typeof(ImageAwesome), new PropertyMetadata(FontAwesomeIcon.None));
 

@@ -521,10 +521,9 @@ namespace erpLinker.Partnerzy
         // A saved warehouse symbol not found in the ERP list falls back to the first warehouse.
         comboBoxSyncDokumentowMagazyn.SelectedItem = magazyn != null ? magazyn : MagazynyList.FirstOrDefault();
 
-        // Takes the first list item that matches either the saved name or "Brak", in list order;
-        // with items [Brak, X] and saved X, "Brak" is selected.
-        var kategoria = KategorieList.FirstOrDefault(x => x.Nazwa == partnerSettings.SyncDocKategoria
-                                                      ||  x.Nazwa == "Brak");
+        // A saved category name not found in the list falls back to "Brak".
+        var kategoria = KategorieList.FirstOrDefault(x => x.Nazwa == partnerSettings.SyncDocKategoria)
+                        ?? KategorieList.FirstOrDefault(x => x.Nazwa == "Brak");
         comboBoxSyncDokumentowKategoria.SelectedItem = kategoria;
 
         comboBoxSyncDokumentowRozpoznajTwWg.SelectedItem
