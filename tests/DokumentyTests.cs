@@ -274,6 +274,10 @@ namespace Tests
 
             Assert.Equal("MAG2", pobrany.Magazyn);
             Assert.Equal("Zakup", pobrany.Kategoria);
+            core.Ustawienia = new Ustawienia();
+            d = Dok(ETypDokumentu_HandloMag.PA, null, Pozycja(t, 1m, 10m));
+            d.Magazyn = "";
+            Assert.Equal("MAG", dokumenty.Pobierz(dokumenty.Utworz(d).ID).Magazyn);
         }
 
         [Fact]
@@ -315,6 +319,11 @@ namespace Tests
             Assert.Equal(73.8m, p.Produkty[0].WartoscCalejPozycjiBruttoZRabatem);
             Assert.Equal(8m, p.Produkty[1].Vat);
             Assert.Equal("opis", p.Produkty[1].OpisPozycji);
+            Assert.Equal((k.NIP, k.Symbol), (p.Klient.NIP, p.Klient.Symbol));
+
+            PreDokument fz = Dok(ETypDokumentu_HandloMag.FZ, Klient(), Pozycja(t, 1m, 5m));
+            fz.RodzajTransakcjiVAT = ERodzajTransakcjiVAT.ZAK_IM;
+            Assert.Equal(ERodzajTransakcjiVAT.ZAK_IM, dokumenty.Pobierz(dokumenty.Utworz(fz).ID).RodzajTransakcjiVAT);
         }
 
         [Fact]
@@ -336,6 +345,10 @@ namespace Tests
             Assert.Equal(dok.Value, dokumenty.ZnajdzWgNrOryg(d.NumerZewnetrzny, TypyDokumentow_HandloMag.ZK, 1, idKh).Value);
             Assert.Null(dokumenty.ZnajdzWgNrOryg(d.NumerZewnetrzny, TypyDokumentow_HandloMag.ZK, 2));
             Assert.Null(dokumenty.ZnajdzWgNrOryg(d.NumerZewnetrzny, TypyDokumentow_HandloMag.FS, 1));
+            string etykieta = Unikalny("ETYK-");
+            d.NumerZewnetrzny = "zamówienie (" + etykieta + ") z serwisu";
+            dok = dokumenty.Utworz(d);
+            Assert.Equal(dok.Value, dokumenty.ZnajdzWgNrOryg(etykieta, TypyDokumentow_HandloMag.ZK, 1).Value);
         }
 
         [Theory]
@@ -460,6 +473,9 @@ namespace Tests
             Assert.Equal(6m, core.Towary.PobierzStan(idTw, "MAG3"));
             Assert.True(core.Towary.CzyMagazynPusty(3, "P1"));
             Assert.False(core.Towary.CzyMagazynPusty(3, "P2"));
+            stany.Add(new TwStanInfo { TwId = 999999, Stan = 1m });
+            Assert.ThrowsAny<Exception>(() => core.Towary.DodajStanyPw(3, "P1", stany));
+            Assert.Equal(6m, core.Towary.PobierzStan(idTw, "MAG3"));
 
             Assert.True(core.Towary.UsunPW(3));
 
@@ -487,6 +503,9 @@ namespace Tests
             PreDokument d = Dok(ETypDokumentu_HandloMag.FS, k, Pozycja(NowyTowar(), 1m, 100m));
             d.Uwagi = Unikalny("przelew od klienta nr ");
             dokumenty.Utworz(d);
+            PreDokument bezNabywcy = Dok(ETypDokumentu_HandloMag.PW, null, Pozycja(NowyTowar(), 1m, 10m));
+            bezNabywcy.Uwagi = d.Uwagi;
+            dokumenty.Utworz(bezNabywcy);
             int idKh = core.Klienci.CzyIstnieje(k.NIP, ERozpoznajKontrahentaWg.NIP);
 
             Assert.Equal(idKh, core.Klienci.IdKontrahentaNaFsZUwaga(d.Uwagi, DateTime.Today, 123m));

@@ -292,6 +292,7 @@ namespace Tests
             Assert.Equal(id, klienci.CzyIstnieje("Firma ZNAJDZ-1", ERozpoznajKontrahentaWg.Nazwa));
             Assert.Equal(id, klienci.CzyIstnieje("777-000-11-22", ERozpoznajKontrahentaWg.Dowolne));
             Assert.Equal(id, klienci.CzyIstnieje("znajdz1@example.com", ERozpoznajKontrahentaWg.Dowolne));
+            Assert.Equal(id, klienci.CzyIstnieje(new PreKlient { NIP = "1110001122", Email = "znajdz1@example.com" }, ERozpoznajKontrahentaWg.Dowolne));
             Assert.Equal(0, klienci.CzyIstnieje("ZNAJDZ-BRAK", ERozpoznajKontrahentaWg.Symbol));
 
             PreKlient szukany = new PreKlient { Symbol = "ZNAJDZ-BRAK", Email = "znajdz1@example.com" };

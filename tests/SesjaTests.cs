@@ -193,9 +193,9 @@ namespace Tests
         [Fact]
         public void DodajFlage_NowaJestWPobierzFlagi()
         {
-            Assert.True(core.DodajFlage("Wysłany", 1, 2) > 0);
+            int id = core.DodajFlage("Wysłany", 1, 2);
             Flaga flaga = Assert.Single(core.PobierzFlagi(1), f => f.Nazwa == "Wysłany");
-            Assert.Equal(2, flaga.Kolor);
+            Assert.Equal((id, 2), (flaga.Id, flaga.Kolor));
             Assert.Contains(core.PobierzFlagi(), f => f.Id == flaga.Id && f.Grupa == 1);
         }
 

@@ -209,6 +209,23 @@ namespace Tests
                 tw.Zamknij();
                 Assert.Equal(id, towary.CzyIstnieje(p, klucz));
             }
+            Towar wgDostawcy = towary.Znajdz(new PreTowar { SymbolDostawcy = "DZNAJDZ-1" }, ERozpoznajTowarWg.Dowolny);
+            Assert.Equal(id, (int)wgDostawcy.Identyfikator);
+            wgDostawcy.Zamknij();
+        }
+
+        [Fact]
+        public void Dodaj_StawkaVatSymbolem()
+        {
+            PreTowar p = Nowy("VAT-ZW-1");
+            p.Vat = "zw";
+            p.Opis = "opis zw";
+            p.KodKreskowy = "5900000000509";
+
+            dynamic tw = Wczytaj(Dodaj(p));
+
+            Assert.Equal((5, "opis zw", "5900000000509"), ((int)tw.SprzedazVatId, (string)tw.Opis, (string)tw.KodyKreskowe.Podstawowy));
+            tw.Zamknij();
         }
 
         [Fact]
@@ -428,6 +445,8 @@ namespace Tests
             Assert.Equal(("5900000000400", 1), ((string)((dynamic)tw).KodyKreskowe.Podstawowy, (int)tw.SprzedazVatId));
             tw.Zamknij();
             Assert.Equal(0, towary.CzyIstnieje(p, ERozpoznajTowarWg.Symbol));
+            p.Vat = "xx";
+            Assert.ThrowsAny<Exception>(() => towary.Pobierz(p));
         }
 
         [Fact]
@@ -457,6 +476,11 @@ namespace Tests
             Assert.Equal(150m, towary.PobierzCenePartnera(id, 2, 1, u));
             u.SyncProdCenyCennik = "nie ma";
             Assert.Equal(0m, towary.PobierzCenePartnera(id, 2, 1, u));
+            u.SyncProdCenyCennik = "";
+            decimal cena = -1;
+            List<string> log = ZLogiem(() => cena = towary.PobierzCenePartnera(id, 2, 1, u));
+            Assert.Equal(0m, cena);
+            Assert.Contains("Rodzaj cen indywidualnych jeszcze niezaimplementowany", Assert.Single(log));
             Assert.Throws<Exception>(() => towary.PobierzCenePartnera(999999, 2, 1, u));
         }
     }

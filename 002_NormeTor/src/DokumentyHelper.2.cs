@@ -68,7 +68,7 @@ namespace NormeTor
 						try
 						{
 							//Dane z nazwą i adresem klienta
-							PreKlient k = this.NormeTor.Klienci.PobierzMojeDane();
+							PreKlient k = this.NormeTor.Klienci.Pobierz(dok.KontrahentId);
 							if (k != null)
 							{
 								preDok.Klient = k;
@@ -84,6 +84,7 @@ namespace NormeTor
 						{
 							// Unlike the other reads, a failure here aborts the whole mapping.
 							// Only the message of the inner exception is kept.
+							dok.Zamknij();
 							throw new Exception("Błąd podczas pobierania danych kontrahenta: " + ex.Message);
 						}
 
@@ -112,6 +113,7 @@ namespace NormeTor
 				else
 				{
 					//Nie udało się pobrać symbolu magazynu, ponieważ nie istnieje w Subiekcie
+					dok.Zamknij();
 					throw new Exception("Magazyn o ID magazynu nadawczego dokumentu nie istnieje w Subiekcie");
 				}
 				//MagazynDo
@@ -127,6 +129,7 @@ namespace NormeTor
 					else
 					{
 						//Nie udało się pobrać symbolu magazynu, ponieważ nie istnieje w Subiekcie
+						dok.Zamknij();
 						throw new Exception("Magazyn o ID magazynu odbiorczego dokumentu MM nie istnieje w Subiekcie");
 					}
 				}
@@ -330,8 +333,8 @@ namespace NormeTor
 						preDok.Produkty.Add(pre);
 					}
 				}
-				// The document is closed only on this success path. Exceptions thrown above skip
-				// it.
+				// The document is closed here on success, and before each of the three throws
+				// above; an exception from the position reads still skips it.
 				dok.Zamknij();
 
 				return preDok;

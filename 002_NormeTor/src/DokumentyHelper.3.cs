@@ -85,7 +85,7 @@ namespace NormeTor
         /// <summary>
         /// Looks for a document of the given type and warehouse whose original number equals
         /// numer_oryginalny or contains it between brackets. Returns the first match, or null when
-        /// nothing matches or the query throws.
+        /// nothing matches; a failed query is passed on, so a duplicate check never passes on it.
         /// </summary>
         public DbRetUni ZnajdzWgNrOryg(string numer_oryginalny, TypyDokumentow_HandloMag typ, int idMag = 1, int idKh = 0)
         {
@@ -97,7 +97,7 @@ namespace NormeTor
                 // since the value is pasted straight into the statement.
                 numer_oryginalny = numer_oryginalny.Replace("'", "''");
                 ADODB.Recordset recordSet = new ADODB.Recordset();
-                string sql = $@"SELECT dok_Id, dok_NrPelny FROM dok__Dokument WHERE (dok_NrPelnyOryg = '{numer_oryginalny}' or dok_NrPelnyOryg like '(%){numer_oryginalny}(%)')";
+                string sql = $@"SELECT dok_Id, dok_NrPelny FROM dok__Dokument WHERE (dok_NrPelnyOryg = '{numer_oryginalny}' or dok_NrPelnyOryg like '%({numer_oryginalny})%')";
                 sql += $" and dok_Typ = {typ.Typ_GT.ToString()}";
                 sql += $" and dok_MagId = {idMag.ToString()}";
                 // A contractor filter applies only when idKh is positive; 0 searches across all
@@ -119,6 +119,7 @@ namespace NormeTor
             }
             catch (Exception e)
             {
+                throw new Exception("Błąd podczas wyszukiwania dokumentu wg numeru oryginalnego: " + e.Message);
             }
             // A found row always sets id, so this test only passes when nothing was read.
             if (id == -1 && nr == "")

@@ -326,8 +326,8 @@ namespace NormeTor
                     try
                     {
                         // For customer orders, the document is adjusted by discount to reach the
-                        // gross total. The after-discount total takes priority. Any failure here
-                        // is ignored, which leaves the order without the adjustment.
+                        // gross total. The after-discount total takes priority. A failure here
+                        // leaves the order without the adjustment and is logged as a warning.
                         if (preDokument.WartoscBrutto > decimal.Zero && preDokument.WartoscPoRabacieBrutto <= decimal.Zero)
                         {
                             dok.NadajRabatDoWartosci(preDokument.WartoscBrutto);
@@ -337,9 +337,9 @@ namespace NormeTor
                             dok.NadajRabatDoWartosci(preDokument.WartoscPoRabacieBrutto);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        try { Worker.ReportProgress(-1, new WiadomoscLoga("Nie udało się dopasować wartości zamówienia rabatem: " + ex.Message, ERodzajInfo.Ostrzezenie)); } catch { }
                     }
                 }
             }

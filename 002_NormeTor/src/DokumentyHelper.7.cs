@@ -1,5 +1,6 @@
 using InsERT;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace NormeTor
@@ -13,16 +14,17 @@ namespace NormeTor
         private NormeTor.PreEncjeERP.ERodzajTransakcjiVAT? PobierzRodzajTransakcjiVAT(SuDokument dok)
         {
             // The checks run in order and the first match returns. Codes 0, 1, 2, 3, 4 and 6
-            // appear twice, so each returns the SP_ value checked first and never the ZAK_ value
-            // checked later. Moving a line changes which value is returned.
-            if (dok.TransakcjaRodzajOperacjiVat == 0) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_Krajowa;
-            if (dok.TransakcjaRodzajOperacjiVat == 1) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EX;
-            if (dok.TransakcjaRodzajOperacjiVat == 4) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EXU;
-            if (dok.TransakcjaRodzajOperacjiVat == 6) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOs;
+            // appear twice: a purchase document (FZ, RR, ZD) skips their SP_ lines and gets the
+            // ZAK_ value checked later, any other document gets the SP_ value.
+            bool zakup = TypyDokumentow_HandloMag.Zakupowe().Any(t => t.Typ_GT == dok.Typ) || dok.Typ == TypyDokumentow_HandloMag.ZD.Typ_GT;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 0) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_Krajowa;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 1) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EX;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 4) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_EXU;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 6) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOs;
             if (dok.TransakcjaRodzajOperacjiVat == 21) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_OOu;
             if (dok.TransakcjaRodzajOperacjiVat == 12) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_SPTK;
-            if (dok.TransakcjaRodzajOperacjiVat == 2) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WDT;
-            if (dok.TransakcjaRodzajOperacjiVat == 3) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WTTD;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 2) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WDT;
+            if (!zakup && dok.TransakcjaRodzajOperacjiVat == 3) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.SP_WTTD;
             if (dok.TransakcjaRodzajOperacjiVat == 1) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IM;
             if (dok.TransakcjaRodzajOperacjiVat == 4) return global::NormeTor.PreEncjeERP.ERodzajTransakcjiVAT.ZAK_IMU;
             // Codes 7, 8, 19 and 20 appear only once, so they always map to their ZAK_ values.

@@ -21,8 +21,10 @@ namespace NormeTor
 
             // The warehouse goes to the session before the document is created, as a new document
             // takes Sub.MagazynId; the duplicate checks read it afterwards. A symbol that does not
-            // exist stops here rather than placing the document in another warehouse.
-            int idMag = NormeTor.Ustawienia.MagazynId;
+            // exist stops here rather than placing the document in another warehouse. With neither
+            // a symbol nor a setting, the session's own warehouse is used, not the one the previous
+            // document went to.
+            int idMag = NormeTor.Ustawienia.MagazynId > 0 ? NormeTor.Ustawienia.MagazynId : MagazynSesji;
             if (!string.IsNullOrWhiteSpace(preDokument.Magazyn))
             {
                 Magazyn mag = NormeTor.Magazyny().Where(m => m.Symbol.ToLower() == preDokument.Magazyn.ToLower()).FirstOrDefault();

@@ -18,6 +18,8 @@ namespace NormeTor
         private ADODB.Connection SubConn;
         public SuDokumentyManager DokManager;
         private NormeTorCore NormeTor;
+        // The session's warehouse at the start, for documents whose warehouse is not set.
+        private int MagazynSesji;
 
         #endregion
 
@@ -29,6 +31,7 @@ namespace NormeTor
             this.Sub = core.Sub;
             this.DokManager = Sub.SuDokumentyManager;
             this.NormeTor = core;
+            this.MagazynSesji = Sub.MagazynId;
         }
 
         #endregion

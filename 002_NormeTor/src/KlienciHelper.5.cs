@@ -30,9 +30,10 @@ namespace NormeTor
 
             if (WartoscUwagiNaFs != null && WartoscUwagiNaFs != "")
             {
-                // Dates go into the SQL text as short date strings, so the server has to read the
-                // current culture's date format. Only the remark is passed as a parameter.
-                string sqlQuery = "SELECT dok_OdbiorcaId, dok_WartBrutto FROM dok__Dokument WHERE dok_Uwagi like ? and dok_DataWyst >= '" + poczatekPrzedzialuCzasowego.ToShortDateString() + "' and dok_DataWyst <= '" + koniecPrzedzialuCzasowego.ToShortDateString() + "'";
+                // Dates go into the SQL text as 'yyyyMMdd', which the server reads the same way
+                // whatever its language or date format. Only the remark is passed as a parameter.
+                // Documents with no buyer are left out, as they name no customer.
+                string sqlQuery = "SELECT dok_OdbiorcaId, dok_WartBrutto FROM dok__Dokument WHERE dok_Uwagi like ? and dok_DataWyst >= '" + poczatekPrzedzialuCzasowego.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "' and dok_DataWyst <= '" + koniecPrzedzialuCzasowego.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "' and dok_OdbiorcaId IS NOT NULL";
 
                 ADODB.Command cmdZapytanie = new ADODB.Command();
                 cmdZapytanie.ActiveConnection = SubConn;
@@ -126,14 +127,15 @@ namespace NormeTor
                 #endregion
                 try
                 {
-                    // Zamknij runs only after a successful Zapisz. If the save throws, the
-                    // customer object is left open.
+                    // Zamknij runs after a successful Zapisz; if the save throws, the catch
+                    // closes the customer object before reporting the error.
                     kh.Zapisz();
                     kh.Zamknij();
                     wynik = true;
                 }
                 catch (Exception ex)
                 {
+                    kh.Zamknij();
                     throw new Exception("Błąd dodawania adresu dostawy: " + ex.Message);
                 }
             }

@@ -235,8 +235,8 @@ namespace NormeTor
 
 
         /// <summary>
-        /// Overload that matches a discount by percentage instead of by name. procent.ToString()
-        /// uses the current culture, so under a Polish locale 5.5 is sent as '5,5'.
+        /// Overload that matches a discount by percentage instead of by name. The percentage is
+        /// written with a dot whatever the current culture, so 5.5 is sent as '5.5'.
         /// </summary>
         private int PobierzIdRabatu(double procent)
         {
@@ -245,7 +245,7 @@ namespace NormeTor
             try
             {
                 ADODB.Recordset subRs = new ADODB.Recordset();
-                string SQLSubQuery = @"SELECT rt_id FROM sl_Rabat WHERE rt_Procent = '" + procent.ToString() + "'";
+                string SQLSubQuery = @"SELECT rt_id FROM sl_Rabat WHERE rt_Procent = '" + procent.ToString(System.Globalization.CultureInfo.InvariantCulture) + "'";
 
                 subRs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
                 subRs.Open(SQLSubQuery, this.SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly, ADODB.LockTypeEnum.adLockReadOnly, -1);

@@ -169,9 +169,11 @@ namespace NormeTor
 
                         IleWynikow = 0;
                         // Every matching row is loaded, so after the loop kh holds the last row
-                        // and IleWynikow counts all rows; zero rows leave kh null.
+                        // and IleWynikow counts all rows; zero rows leave kh null. The row loaded
+                        // before is closed first.
                         while (!rs.EOF)
                         {
+                            if (kh != null) kh.Zamknij();
                             kh = KhManager.Wczytaj(rs.Fields["kh_Id"].Value);
                             IleWynikow++;
                             rs.MoveNext();
@@ -203,6 +205,7 @@ namespace NormeTor
                         IleWynikow = 0;
                         while (!rs.EOF)
                         {
+                            if (kh != null) kh.Zamknij();
                             kh = KhManager.Wczytaj(rs.Fields["kh_Id"].Value);
                             IleWynikow++;
                             rs.MoveNext();
@@ -270,13 +273,12 @@ namespace NormeTor
                     {
                         kh = Znajdz(preKontrahent.Symbol, ERozpoznajKontrahentaWg.Symbol);
                     }
-                    // Because of the else, e-mail is tried only when no customer was found and NIP
-                    // is empty; a non-empty NIP that finds nothing ends the search.
+                    // E-mail is tried whenever symbol and NIP found no customer, as in Znajdz.
                     if(kh == null && !string.IsNullOrEmpty(preKontrahent.NIP))
                     {
                         kh = Znajdz(preKontrahent.NIP, ERozpoznajKontrahentaWg.NIP);
                     }
-                    else if (kh == null && !string.IsNullOrEmpty(preKontrahent.Email))
+                    if (kh == null && !string.IsNullOrEmpty(preKontrahent.Email))
                     {
                         kh = Znajdz(preKontrahent.Email, ERozpoznajKontrahentaWg.EMail);
                     }

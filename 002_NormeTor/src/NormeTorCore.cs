@@ -87,8 +87,10 @@ namespace NormeTor
                 {
                     gt.Serwer = DB_serwer;
                     gt.Baza = DB_nazwa;
+                    Type dodTypeRef = KlasyStandIn.WgClsid(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE")) ?? Type.GetTypeFromCLSID(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE"));
+                    InsERT.Dodatki dodatki = (InsERT.Dodatki)Activator.CreateInstance(dodTypeRef);
                     // Windows authentication ignores DB_user and DB_pass; they are only applied in
-                    // mixed mode.
+                    // mixed mode, the password encrypted like the operator's.
                     if (DB_Autentykacja)
                     {
                         gt.Autentykacja = AutentykacjaEnum.gtaAutentykacjaWindows;
@@ -98,10 +100,8 @@ namespace NormeTor
                     {
                         gt.Autentykacja = AutentykacjaEnum.gtaAutentykacjaMieszana;
                         gt.Uzytkownik = DB_user;
-                        gt.UzytkownikHaslo = DB_pass;
+                        gt.UzytkownikHaslo = dodatki.Szyfruj(DB_pass);
                     }
-                    Type dodTypeRef = KlasyStandIn.WgClsid(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE")) ?? Type.GetTypeFromCLSID(new Guid("E75FAF1E-827E-4971-A436-7921540C40DE"));
-                    InsERT.Dodatki dodatki = (InsERT.Dodatki)Activator.CreateInstance(dodTypeRef);
 
                     // The operator is set only when a name is given; otherwise the launch uses
                     // whatever operator gt defaults to.
@@ -772,8 +772,8 @@ namespace NormeTor
                 cmd2.Execute(out recordsAffected, ref parameters, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
                 recordset.Close();
-                // The value returned is the new counter value, e.g. 13 for a counter of 12.
-                return idFlagi + 1;
+                // The value returned is the id the flag was inserted with, e.g. 12 for a counter of 12.
+                return idFlagi;
             }
             catch (Exception)
             {

@@ -31,8 +31,6 @@ namespace NormeTor
                         }
                         // A rate matches by numeric value, by its symbol equal to the parsed
                         // number's text, or by its symbol equal to the raw input ignoring case.
-                        // This lets a non-numeric symbol still match when the parse fails upstream
-                        // only on purpose.
                         var stawkaVAT = NormeTor.StawkiVAT().Where(s => s.Stawka == vatStawka || s.Symbol == vatStawka.ToString() || s.Symbol.ToLower() == preTw.Vat.ToLower()).FirstOrDefault();
                         if (stawkaVAT != null)
                         {
@@ -45,7 +43,11 @@ namespace NormeTor
                     }
                     else
                     {
-                        throw new Exception("Nie udało się odczytać wartości stawki VAT: " + preTw.Vat);
+                        // Text that is not a number, such as "zw", matches a rate by its symbol alone.
+                        var stawkaVAT = NormeTor.StawkiVAT().Where(s => string.Equals(s.Symbol, preTw.Vat, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                        if (stawkaVAT == null)
+                            throw new Exception("Nie udało się odczytać wartości stawki VAT: " + preTw.Vat);
+                        tw.SprzedazVatId = stawkaVAT.ID;
                     }
                 }
                 catch (Exception ex)
@@ -241,10 +243,12 @@ namespace NormeTor
                     }
                 }
 
-                // Runs after the VAT region, so the VAT id set there is always overwritten with
-                // this one; the earlier block still matters because its throw jumps to the outer
-                // catch and skips everything up to here.
-                tw.SprzedazVatId = PobierzIdVAT((int)preTw.PobierzWartoscVAT());
+                // Runs after the VAT region, so for a numeric rate the VAT id set there is
+                // overwritten with this one; a rate given by a symbol such as "zw" keeps the id
+                // the VAT region found. The earlier block still matters because its throw jumps to
+                // the outer catch and skips everything up to here.
+                if (decimal.TryParse(PreEncjeERP.Funkcje.CzyscDlaDecimal(preTw.Vat), out _))
+                    tw.SprzedazVatId = PobierzIdVAT((int)preTw.PobierzWartoscVAT());
                 // Sets the base unit even when JM is empty, unlike most fields here, which keep
                 // their old value on blank input.
                 tw.Miary.Podstawowa = preTw.JM;

@@ -42,13 +42,14 @@ namespace NormeTor
                     {
                         try
                         {
-                            // A picture that cannot be deleted is skipped silently, so the old one
-                            // may remain next to the new ones.
+                            // A picture that cannot be deleted is skipped with a warning, so the old
+                            // one may remain next to the new ones.
                             zdjecie.Usun();
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
-
+                            if (Worker != null && Worker.IsBusy)
+                                Worker.ReportProgress(-1, new WiadomoscLoga("Błąd usuwania zdjęcia z Subiekta: " + e.Message, ERodzajInfo.Ostrzezenie));
                         }
                     }
 

@@ -13,7 +13,8 @@ namespace NormeTor
                 InsERT.Towar tw = TwManager.Wczytaj(idTwSGT);
                 PreEncjeERP.PreTowar pt = null;
 
-                // Rodzaj codes 1, 2, 4 and 8 map to the four kinds.
+                // Rodzaj codes 1, 2, 4 and 8 map to the four kinds; any other code gets
+                // PreTowar's default kind.
                 if (tw.Rodzaj == 1)
                     pt = new PreEncjeERP.PreTowar(PreEncjeERP.PreTowar.ERodzajTowaru.Towar);
                 else if (tw.Rodzaj == 2)
@@ -22,10 +23,12 @@ namespace NormeTor
                     pt = new PreEncjeERP.PreTowar(PreEncjeERP.PreTowar.ERodzajTowaru.Opakowanie);
                 else if (tw.Rodzaj == 8)
                     pt = new PreEncjeERP.PreTowar(PreEncjeERP.PreTowar.ERodzajTowaru.Komplet);
+                else
+                    pt = new PreEncjeERP.PreTowar();
 
                 // Symbol holds whichever code the recognition setting names.
                 if (NormeTor.Ustawienia.RozpoznajTwPo_GT == ERozpoznajTowarWg.SymbolDostawcy)
-                    pt.Symbol = tw.SymbolUDostawcy;
+                    pt.Symbol = DBNull.Value.Equals(tw.SymbolUDostawcy) ? "" : tw.SymbolUDostawcy;
                 else
                     pt.Symbol = tw.Symbol;
 
@@ -57,15 +60,20 @@ namespace NormeTor
 
                 try
                 {
-                    // First throws when no VAT rate has the item's SprzedazVatId; the empty catch
-                    // then leaves Vat unset and the record is still returned.
+                    // First throws when no VAT rate has the item's SprzedazVatId; the catch then
+                    // leaves Vat unset, warns while Worker is running, and the record is still
+                    // returned.
                     StawkaVAT stvat = NormeTor.StawkiVAT().Where(s => s.ID == tw.SprzedazVatId).First();
                     pt.Vat = stvat.Stawka.ToString();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    if (Worker != null && Worker.IsBusy)
+                        Worker.ReportProgress(-1,
+                            new PreEncjeERP.WiadomoscLoga("Błąd przy pobieraniu stawki VAT [" +
+                            tw.Symbol + "] " + tw.Nazwa + ": " + ex.Message, PreEncjeERP.ERodzajInfo.Ostrzezenie));
                 }
+                tw.Zamknij();
                 return pt;
             }
             else

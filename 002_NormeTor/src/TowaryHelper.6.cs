@@ -79,9 +79,8 @@ namespace NormeTor
             InsERT.Towar twr = TwManager.DodajTowar();
             twr.Symbol = preTowar.Symbol;
             twr.Nazwa = preTowar.Nazwa;
-            // Symbol and name are set before the try, so a failure in the later fields still
-            // returns the record with those two set, and every field after the failing one is
-            // skipped.
+            // Symbol and name are set before the try. A failure in a later field closes the new
+            // record and is passed on, so no partly filled record is returned.
             try
             {
                 twr.SymbolUDostawcy = preTowar.SymbolDostawcy;
@@ -94,7 +93,11 @@ namespace NormeTor
                 }
                 twr.CenaKartotekowa = preTowar.CenaKartotekowaNetto;
             }
-            catch { }
+            catch
+            {
+                twr.Zamknij();
+                throw;
+            }
             return twr;
         }
 

@@ -10,7 +10,7 @@ namespace NormeTor
         /// <summary>
         /// Returns the partner's net price for product idTw under the mode in ustawienia, or 0 when
         /// the source price cannot be read. Throws only when the product does not exist; every
-        /// other failure is swallowed.
+        /// other failure returns 0 with a warning while a background worker is running.
         /// </summary>
         public decimal PobierzCenePartnera(int idTw, int idxCenyZakupu, int idxCenySprzedazy, UstawienieCenIndywidualnych ustawienia)
         {
@@ -111,13 +111,14 @@ namespace NormeTor
                     else
                     {
                         // Caught by the outer handler below, so an unsupported mode, or a Cennik
-                        // mode with no list name, returns 0 without any warning.
+                        // mode with no list name, returns 0 with a warning.
                         throw new Exception("Rodzaj cen indywidualnych jeszcze niezaimplementowany");
                     }
                 }
-                catch (Exception)
+                catch (Exception exc)
                 {
-
+                    if (Worker != null && Worker.IsBusy)
+                        Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny partnera dla towaru o ID=" + idTw + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
                 }
                 finally
                 {

@@ -814,14 +814,17 @@ namespace NormeTor
 			SuPozycje objSuPozycje = objSuDokument.Pozycje;
 			for (int i = 0; i < towary.Count; i++)
 			{
-				// A row that fails to add, for example because of an unknown TwId, is skipped
-				// silently, so the document may hold fewer positions than the list.
+				// A row that fails to add, for example because of an unknown TwId, closes the
+				// unsaved document and passes the error on, so no document with fewer positions
+				// than the list is saved.
 				try
 				{
 					((SuPozycja)objSuPozycje.Dodaj(towary[i].TwId)).IloscJm = towary[i].Stan;
 				}
 				catch (Exception)
 				{
+					objSuDokument.Zamknij();
+					throw;
 				}
 
 				try

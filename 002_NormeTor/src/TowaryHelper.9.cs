@@ -56,6 +56,12 @@ namespace NormeTor
                 catch (Exception ex)
                 {
                     wynik = false;
+                    // The document that failed to delete is closed; an error from closing is ignored.
+                    try
+                    {
+                        dok.Zamknij();
+                    }
+                    catch (Exception) { }
                     try
                     {
                         Worker.ReportProgress(-1, new global::NormeTor.PreEncjeERP.WiadomoscLoga("Błąd podczas usuwania PW (\"" + nrPelny + "\")" + ex.Message, ERodzajInfo.Blad));

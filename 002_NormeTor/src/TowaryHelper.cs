@@ -126,17 +126,18 @@ namespace NormeTor
             try
             {
                 // Dowolny tries symbol, then supplier symbol, then barcode, stopping at the first
-                // hit. Because each call passes false, an empty or duplicate value at any step
-                // throws instead of moving on, e.g. an empty Symbol fails the whole search.
+                // hit. As in CzyIstnieje, a step runs only when its field is non-empty; because each
+                // call passes false, a duplicate value at any step throws instead of moving on.
                 if ( klucz == ERozpoznajTowarWg.Dowolny )
                 {
                     //najpierw szukamy po symbolu
-                    szukanyTw = Znajdz( preTowar.Symbol, ERozpoznajTowarWg.Symbol, false );
-                    if ( szukanyTw == null )
+                    if ( !string.IsNullOrEmpty( preTowar.Symbol ) )
+                        szukanyTw = Znajdz( preTowar.Symbol, ERozpoznajTowarWg.Symbol, false );
+                    if ( szukanyTw == null && !string.IsNullOrEmpty( preTowar.SymbolDostawcy ) )
                     {   //jak nie znajdziemy po symbolu to szukamy po symbolu dostawcy
                         szukanyTw = Znajdz( preTowar.SymbolDostawcy, ERozpoznajTowarWg.SymbolDostawcy, false );
                     }
-                    if ( szukanyTw == null )
+                    if ( szukanyTw == null && !string.IsNullOrEmpty( preTowar.KodKreskowy ) )
                     {   //jak nie znajdziemy po symbolu dostawcy to szukamy po kodzie kreskowym
                         szukanyTw = Znajdz( preTowar.KodKreskowy, ERozpoznajTowarWg.KodKreskowy, false );
                     }
@@ -380,7 +381,7 @@ namespace NormeTor
             //próba szukania towaru
             try
             {
-                // Unlike Znajdz, each step runs only when its field is non-empty, so an empty
+                // As in Znajdz, each step runs only when its field is non-empty, so an empty
                 // Symbol is skipped and the search moves on to the supplier symbol and barcode.
                 if ( klucz == ERozpoznajTowarWg.Dowolny )
                 {
