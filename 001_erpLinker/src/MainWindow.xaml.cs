@@ -303,20 +303,10 @@ namespace erpLinker
                     textBoxWersjaNajnowszaWartosc.Text = verInfo[0];
                     try
                     {
-                        // Dots are removed and 3-digit results are scaled by ten so different
-                        // formats compare on one scale. For example, "1.0.0" becomes 100, then
-                        // 1000; "1.2.3" becomes 123, then 1230; "1.2.10" becomes 1210. So 1.2.3
-                        // ranks above 1.2.10.
-                        int wersjaApp = int.Parse("1.0.0".Replace(".", ""));
-                        if (wersjaApp < 1000)
-                        {
-                            wersjaApp = wersjaApp * 10;
-                        }
-                        int wersjaServer = int.Parse(verInfo[0].Replace(".", ""));
-                        if (wersjaServer < 1000)
-                        {
-                            wersjaServer = wersjaServer * 10;
-                        }
+                        // The versions compare part by part, so 1.2.10 ranks above 1.2.3 and
+                        // 1.10 above 1.9.
+                        Version wersjaApp = Version.Parse("1.0.0");
+                        Version wersjaServer = Version.Parse(verInfo[0]);
                         // Equal versions colour the newest value as success. An older local
                         // version marks the installed label as an error and the newest as a
                         // warning. A newer local version changes no colours.
@@ -726,8 +716,8 @@ namespace erpLinker
         #region LadujDaneZUI
         /// <summary>
         /// Reads the users of the given database and binds them to the operator combo. An empty
-        /// name does nothing, and any error is swallowed, so the combo keeps what it had. The
-        /// connection is closed on exit but not disposed.
+        /// name does nothing; on any error the combo is emptied, so no operator of another
+        /// database stays to pick. The connection is closed on exit but not disposed.
         /// </summary>
         private void ZaladujLoginyPodmiotu(string podmiot)
         {
@@ -788,7 +778,7 @@ namespace erpLinker
                 }
                 catch (Exception)
                 {
-
+                    comboBoxOperatorErp.ItemsSource = null;
                 }
                 finally
                 {

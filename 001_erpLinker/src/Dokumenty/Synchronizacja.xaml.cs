@@ -54,17 +54,19 @@ namespace erpLinker.Dokumenty
             {
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    if (!docsSyncBgWorker.IsBusy)
+                    // A start queued just before a run set its new countdown is dropped.
+                    if (!docsSyncBgWorker.IsBusy && timer_Sekund <= 0)
                     {
                         docsSyncBgWorker.RunWorkerAsync();
                     }
                 }), new object[] { });
-                // Keeps the counter from going negative while a run is pending or busy.
-                timer_Sekund = 0;
+                // Keeps the counter from going negative while a run is pending or busy, without
+                // overwriting a countdown the worker has just set.
+                if (timer_Sekund < 0) timer_Sekund = 0;
             }
             else
             {
-                timer_Sekund--;
+                System.Threading.Interlocked.Decrement(ref timer_Sekund);
                 string czas = EltarelFunkcje.FormatujCzas(timer_Sekund);
 
                 this.Dispatcher.BeginInvoke(new Action(() =>
@@ -88,6 +90,8 @@ namespace erpLinker.Dokumenty
         {
             Package mojPakiet = null;
             bool syncOkToStartTimer = true;
+            // True only when every step ran to its end; SyncDocuments is reported only then.
+            bool zsynchronizowano = false;
             try
             {
                 if (UIManager.Ustawienia.Doc_Synchronizuj && UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione)
@@ -171,6 +175,7 @@ namespace erpLinker.Dokumenty
                             docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Błąd przy operacji wysyłania statusów ZK: " + ex.Message, ERodzajInfo.Blad));
                         }
                     }
+                    zsynchronizowano = !docsSyncBgWorker.CancellationPending;
                 }
             }
             catch (Exception ex)
@@ -182,13 +187,15 @@ namespace erpLinker.Dokumenty
             finally
             {
                 // The next countdown is set here, whatever happened above. A clean run waits the
-                // configured interval (5 minutes gives 300 seconds). A failed run, or a failed
-                // SyncDocuments call, retries in 59 seconds and asks for a new login.
+                // configured interval (5 minutes gives 300 seconds); SyncDocuments is reported only
+                // when the run went through every step. A failed run, or a failed SyncDocuments
+                // call, retries in 59 seconds and asks for a new login.
                 if (UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ApiHelper != null && syncOkToStartTimer)
                 {
                     try
                     {
-                        UstawieniaGlobalne.ApiHelper.PackageManager.SyncDocuments();
+                        if (zsynchronizowano)
+                            UstawieniaGlobalne.ApiHelper.PackageManager.SyncDocuments();
                         timer_Sekund = UIManager.Ustawienia.Doc_SynchronizujInterwal * 60;
                     }
                     catch (Exception)
@@ -315,9 +322,10 @@ namespace erpLinker.Dokumenty
                 {
                     docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Dodano dokument " + res.Value + " od partnera " + simpleDoc.PartnerName + " (" + simpleDoc.PartnerTaxId + ")", ERodzajInfo.Sukces));
 
-                    // Failures here are ignored, so the order is already in the ERP even if the
-                    // service or the flag was not updated.
-                    try { UstawieniaGlobalne.ApiHelper.DocumentsManager.SetReceived(simpleDoc.Id); } catch (Exception) { }
+                    // The order is already in the ERP even if the service or the flag was not
+                    // updated; a failed service update is logged, a failed flag is ignored.
+                    try { UstawieniaGlobalne.ApiHelper.DocumentsManager.SetReceived(simpleDoc.Id); }
+                    catch (Exception ex) { docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało się oznaczyć w serwisie zamówienia " + simpleDoc.Number + " jako odebranego: " + ex.Message, ERodzajInfo.Blad)); }
                     try
                     {
                         if (UstawieniaGlobalne.MozeFlagi)
@@ -611,11 +619,15 @@ namespace erpLinker.Dokumenty
             UstawieniaGlobalne.ERPHelper.Ustawienia.RozpoznajTwPo_GT = ustawieniaPartnera.SyncDocRozponawanieProduktow;
             UstawieniaGlobalne.ERPHelper.Ustawienia.GdyNieRozpoznanoTowaru = ustawieniaPartnera.SyncDocGdyNieZnalezionoTw;
             UstawieniaGlobalne.ERPHelper.Ustawienia.StatusZk = ustawieniaPartnera.SyncDocUstawStatusZk;
+            // Cleared first, so a partner without a category or warehouse does not inherit the
+            // previous partner's.
+            UstawieniaGlobalne.ERPHelper.Ustawienia.KategoriaDokId = -1;
+            UstawieniaGlobalne.ERPHelper.Ustawienia.MagazynId = -1;
 
             if (ustawieniaPartnera.SyncDocKategoria != null && !string.IsNullOrWhiteSpace(ustawieniaPartnera.SyncDocKategoria))
             {
                 // The category is matched by name and the warehouse by symbol, both ignoring case.
-                // When nothing matches, the id set for the previous partner stays in effect.
+                // When nothing matches, the id stays unset (-1).
                 var kategoriaDoUstawienia = UstawieniaGlobalne.ERPHelper.KategorieDokumentow().FirstOrDefault(x => x.Nazwa.ToLower() == ustawieniaPartnera.SyncDocKategoria.ToLower());
                 if (kategoriaDoUstawienia != null) UstawieniaGlobalne.ERPHelper.Ustawienia.KategoriaDokId = kategoriaDoUstawienia.ID;
             }

@@ -90,7 +90,8 @@ namespace erpLinker.Kontrahenci
             }
             else //Jeszcze odliczamy
             {
-                timer_Sekund--; //Odliczamy czas
+                // Atomic, so a countdown the worker sets meanwhile is not overwritten.
+                System.Threading.Interlocked.Decrement(ref timer_Sekund); //Odliczamy czas
                 string sCzas = EltarelFunkcje.FormatujCzas(timer_Sekund);
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -109,6 +110,8 @@ namespace erpLinker.Kontrahenci
             // Stays true unless an exception reaches the outer catch. In finally it decides
             // whether the full interval or a 59-second retry follows.
             bool bPolaczono = true;
+            // True only when every customer was gone through; SyncCustomers is reported only then.
+            bool zsynchronizowano = false;
             try
             {
                 //Sprawdzamy, czy w ogóle uruchomić, bo w przeciwnym razie będzie błędy komunikacji
@@ -220,6 +223,7 @@ namespace erpLinker.Kontrahenci
                                 }
                             }
                         }
+                        zsynchronizowano = !khSyncBgWorker.CancellationPending;
                     }
                     catch (Exception ex)
                     {
@@ -243,10 +247,12 @@ namespace erpLinker.Kontrahenci
                 if (UstawieniaGlobalne.ApiHelper != null && bPolaczono)
                 {
                     // This branch is also reached when synchronisation was disabled or the
-                    // connections were down at the start, since bPolaczono is still true then.
+                    // connections were down at the start, since bPolaczono is still true then; the
+                    // service is told of a finished sync only when every customer was gone through.
                     try
                     {
-                        UstawieniaGlobalne.ApiHelper.PackageManager.SyncCustomers(); //Aktualizujemy datę ostatniej synchronizacji z ERP
+                        if (zsynchronizowano)
+                            UstawieniaGlobalne.ApiHelper.PackageManager.SyncCustomers(); //Aktualizujemy datę ostatniej synchronizacji z ERP
                         timer_Sekund = (UIManager.Ustawienia.Kh_SynchronizujInterwal * 60); //Resetujemy zegar            
                     }
                     catch (Exception)

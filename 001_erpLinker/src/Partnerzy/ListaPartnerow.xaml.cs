@@ -336,13 +336,14 @@ namespace erpLinker.Partnerzy
     }
 
     /// <summary>
-    /// Runs on the UI thread after DoWork; it always hides the spinner and re-enables saving, then
-    /// either reports the error or binds the partners.
+    /// Runs on the UI thread after DoWork; it always hides the spinner and re-enables saving and
+    /// adding, then either reports the error or binds the partners.
     /// </summary>
     private void getPackageFromApiBgWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
     {
       viewBoxLoadingData.Visibility = System.Windows.Visibility.Collapsed;
       buttonZapisz.IsEnabled = true;
+      buttonDodajPartnera.IsEnabled = true;
       /////////////// Wypełnij formatkę i zapisz
       if (!string.IsNullOrEmpty(komunikatBgWorkera))
       {
@@ -379,13 +380,15 @@ namespace erpLinker.Partnerzy
 
     /// <summary>
     /// The IsBusy check drops a request made while a download is running instead of queueing it;
-    /// saving stays disabled until the running one completes.
+    /// saving and adding stay disabled until the running one completes, as the worker fills the
+    /// list that adding checks for duplicates.
     /// </summary>
     private void UruchomWczytywaniePartnerow()
     {
       if (!getPartnerInfoFromApiBgWorker.IsBusy)
       {
         buttonZapisz.IsEnabled = false;
+        buttonDodajPartnera.IsEnabled = false;
         getPartnerInfoFromApiBgWorker.RunWorkerAsync();
       }
     }
@@ -549,6 +552,10 @@ namespace erpLinker.Partnerzy
     {
       try
       {
+        // Without the package the form could not show the selected partner's settings, so it
+        // would save another partner's values.
+        if (mojPakiet == null)
+          throw new Exception("Brak informacji o pakiecie z serwisu. Wczytaj ponownie listę partnerów.");
         var odbiorca = PobierzOdbiorce();
         if (odbiorca != null)
         {
@@ -705,7 +712,8 @@ namespace erpLinker.Partnerzy
 
     /// <summary>
     /// Deletes the partner in the service first, then drops its local settings entry and saves,
-    /// ignoring save errors, then reloads the list.
+    /// ignoring save errors, then reloads the list. A failed service call is shown and changes
+    /// nothing.
     /// </summary>
     private void buttonUsunPartnera_Click(object sender, System.Windows.RoutedEventArgs e)
     {
@@ -714,7 +722,15 @@ namespace erpLinker.Partnerzy
       {
         if (MessageBox.Show("Czy na pewno chcesz usunąć dane partnera " + partner.Name + " (" + partner.TaxId + ")?", "Czy na pewno usunąć?", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
         {
-          UstawieniaGlobalne.ApiHelper.PartnersManager.Delete(partner.Id);
+          try
+          {
+            UstawieniaGlobalne.ApiHelper.PartnersManager.Delete(partner.Id);
+          }
+          catch (Exception ex)
+          {
+            MessageBox.Show("Wystąpił błąd:\n\n" + ex.Message, "Błąd", MessageBoxButton.OK, MessageBoxImage.Error);
+            return;
+          }
 
           var odbiorca = UIManager.Ustawienia.Odbiorcy.FirstOrDefault(x=>x.Partner.Id == partner.Id);
           if(odbiorca != null)

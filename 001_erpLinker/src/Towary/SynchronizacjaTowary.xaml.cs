@@ -51,7 +51,8 @@ namespace erpLinker.Towary
         {
             if (timer_Sekund > 0) //odliczaj czas do następnej sync.
             {
-                timer_Sekund--;
+                // Atomic, so a countdown the worker sets meanwhile is not overwritten.
+                System.Threading.Interlocked.Decrement(ref timer_Sekund);
                 string czas = EltarelFunkcje.FormatujCzas(timer_Sekund);
 
                 //aktualizuje interfejs
@@ -90,6 +91,8 @@ namespace erpLinker.Towary
             Package package = null;
 
             bool onSuccess = true;
+            // True only when every product was gone through; SyncProducts is reported only then.
+            bool zsynchronizowano = false;
 
             try
             {
@@ -326,6 +329,7 @@ namespace erpLinker.Towary
                                 }
                             }
                         }
+                        zsynchronizowano = !prodSyncBgWorker.CancellationPending;
 
                     }
                     catch (Exception exc)
@@ -344,14 +348,16 @@ namespace erpLinker.Towary
             }
             finally
             {
-                // After a successful run, SyncProducts reports the finish time and the full
-                // interval starts again. On any failure, or if the API is down, the next attempt
-                // comes in 59 seconds and a reconnect is requested.
+                // After a successful run the full interval starts again, and SyncProducts reports
+                // the finish time when every product was gone through (not when sync is off, the
+                // ERP is not running or the run was stopped). On any failure, or if the API is
+                // down, the next attempt comes in 59 seconds and a reconnect is requested.
                 if (UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ApiHelper != null && onSuccess)
                 {
                     try
                     {
-                        UstawieniaGlobalne.ApiHelper.PackageManager.SyncProducts(); //poinformuj o czasie zakończenia sychnronizacji
+                        if (zsynchronizowano)
+                            UstawieniaGlobalne.ApiHelper.PackageManager.SyncProducts(); //poinformuj o czasie zakończenia sychnronizacji
 
                         timer_Sekund = UIManager.Ustawienia.Prod_SynchronizujInterwal * 60; //odliczaj ponownie dla synchro
                     }

@@ -276,11 +276,10 @@ namespace erpLinker.Ustawienia
 
             }
 
-            // Set only after the first full load, so the change handlers that fire while the
-            // fields are being filled do not mark the form as edited. It is also set when the
-            // connection check fails, so a later save still runs and writes whatever the controls
-            // hold.
-            UI_Zaladowane = true;
+            // Set only after a full load, so the change handlers that fire while the fields are
+            // being filled do not mark the form as edited. It stays false when the connection
+            // check fails, so a save then writes nothing over the stored settings.
+            UI_Zaladowane = UstawieniaGlobalne.ApiPolaczone && UstawieniaGlobalne.ERPUruchomione;
         }
 
         private void ZaladujCechy()
@@ -321,9 +320,10 @@ namespace erpLinker.Ustawienia
                 #region PRODUKTY
 
                 // A feature must be chosen before anything is written, so a rejected save changes
-                // no settings.
+                // no settings. The feature list is loaded first, which selects the stored feature.
                 if (radioZCecha.IsChecked == true)
                 {
+                    ZaladujCechy();
                     if (comboBoxCechy.SelectedItem == null)
                         throw new Exception("Należy wybrać cechę z jaką mają być eksportowane produkty");
                 }
