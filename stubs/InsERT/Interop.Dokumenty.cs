@@ -241,7 +241,7 @@ namespace InsERT
     }
 
     // Numbers as the code's own setter and reader of the VAT transaction kind need them to
-    // round-trip (DokumentyHelper.6.cs / DokumentyHelper.7.cs).
+    // round-trip (DokumentyHelper.UstawRodzajTransakcjiVAT / PobierzRodzajTransakcjiVAT).
     public enum DokVatTransakcjaVATEnum
     {
         gtaDokVatTransZakupKrajowy = 0,
