@@ -46,16 +46,16 @@ namespace NormeTor
 				// TypyDokumentow_HandloMag skips the check.
 				if (preDokument.NumerZewnetrzny != "")
 				{
-					var nrObc = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
-					if (nrObc != null)
+					var typ = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
+					if (typ != null)
 					{
 						// The duplicate check runs after the document is built but before Zapisz,
 						// so a repeated external number in this warehouse throws and nothing is
 						// saved.
-						var IsFind = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, nrObc, Sub.MagazynId);
+						var znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
 
-						if (IsFind != null)
-							throw new Exception("Istnieje już taki dokument na tym magazynie - " + IsFind.Value);
+						if (znalezionyDok != null)
+							throw new Exception("Istnieje już taki dokument na tym magazynie - " + znalezionyDok.Value);
 					}
 				}
 
@@ -113,15 +113,15 @@ namespace NormeTor
 
 				if (preDokument.NumerZewnetrzny != "")
 				{
-					var nrObc = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
-					if (nrObc != null)
+					var typ = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
+					if (typ != null)
 					{
 						// Purchase documents are checked per warehouse and per contractor, and a
 						// match only counts as a duplicate when its ID is above zero.
-						var IsFind = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, nrObc, Sub.MagazynId, dokument.KontrahentId);
+						var znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId, dokument.KontrahentId);
 
-						if (IsFind != null && IsFind.ID > 0)
-							throw new Exception("Istnieje już taki dokument na tym magazynie - " + IsFind.Value);
+						if (znalezionyDok != null && znalezionyDok.ID > 0)
+							throw new Exception("Istnieje już taki dokument na tym magazynie - " + znalezionyDok.Value);
 					}
 				}
 
@@ -173,15 +173,15 @@ namespace NormeTor
 
 				if (preDokument.NumerZewnetrzny != "")
 				{
-					var nrObc = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
-					if (nrObc != null)
+					var typ = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
+					if (typ != null)
 					{
 						// Warehouse documents are also matched on the document's contractor, so
 						// the same external number may exist for a different contractor.
-						var IsFind = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, nrObc, Sub.MagazynId, dokument.KontrahentId);
+						var znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId, dokument.KontrahentId);
 
-						if (IsFind != null)
-							throw new Exception("Istnieje już taki dokument na tym magazynie - " + IsFind.Value);
+						if (znalezionyDok != null)
+							throw new Exception("Istnieje już taki dokument na tym magazynie - " + znalezionyDok.Value);
 					}
 				}
 
@@ -236,13 +236,13 @@ namespace NormeTor
 
 				if (preDokument.NumerZewnetrzny != "")
 				{
-					var nrObc = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
-					if (nrObc != null)
+					var typ = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
+					if (typ != null)
 					{
-						var IsFind = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, nrObc, Sub.MagazynId);
+						var znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
 
-						if (IsFind != null)
-							throw new Exception("Istnieje już taki dokument na tym magazynie - " + IsFind.Value);
+						if (znalezionyDok != null)
+							throw new Exception("Istnieje już taki dokument na tym magazynie - " + znalezionyDok.Value);
 					}
 				}
 
