@@ -215,7 +215,7 @@ namespace NormeTor
 				dokument = PrzygotujDokument(preDokument);
 				// The price level is set before DodajPozycje so the lines are added with it in
 				// force.
-				dokument.PoziomCenyId = -4;
+				dokument.PoziomCenyId = (int)EPoziomCen.CenaNajstarszejIstniejącejDostawy;
 				DodajPozycje(dokument, preDokument);
 
 				DodajUslugeTransportu(dokument, preDokument);
