@@ -62,10 +62,10 @@ namespace NormeTor
                 throw new Exception("Nie znaleziono pasujących kartotek do dokumentu");
             }
 
-            InsERT.SuPozycje poze = dok.Pozycje;
+            InsERT.SuPozycje pozycje = dok.Pozycje;
             InsERT.SuPozycja pp = null;
             InsERT.SuPozycja pusta = null;
-            int kod_towaru = 0;
+            int liczbaPozycjiPrzed = 0;
             string nazwaUslugi = "";
 
 
@@ -77,18 +77,18 @@ namespace NormeTor
                 {
                     // The position count before adding, used both as the new position's index and
                     // to detect whether Subiekt appended a second, linked position.
-                    kod_towaru = poze.Liczba;
+                    liczbaPozycjiPrzed = pozycje.Liczba;
                     if (kodywsubiekcie[i] > 0)
                     {
                         //znaleziono towar podajemy na dokument jako towar
-                        pp = (InsERT.SuPozycja)poze.Dodaj(kodywsubiekcie[i]);
+                        pp = (InsERT.SuPozycja)pozycje.Dodaj(kodywsubiekcie[i]);
 
                     }
                     else
                     {
                         //usługa jednorazowa
 
-                        pp = (InsERT.SuPozycja)poze.DodajUslugeJednorazowa();
+                        pp = (InsERT.SuPozycja)pozycje.DodajUslugeJednorazowa();
                         nazwaUslugi = preDokument.Produkty[i].Towar.Nazwa + "-" + preDokument.Produkty[i].Towar.Symbol;
                         // The one-off service name is cut to its first 50 characters.
                         nazwaUslugi = nazwaUslugi.Length > 50 ? nazwaUslugi.Substring(0, 50) : nazwaUslugi;
@@ -250,14 +250,14 @@ namespace NormeTor
                         }
                     }
                     //gdy Subiekt dołączył do pozycji kolejną pozycję, wartości dzielę między obie
-                    if (poze.Liczba > kod_towaru + 1)
+                    if (pozycje.Liczba > liczbaPozycjiPrzed + 1)
                     {
                         // Subiekt has inserted an extra position right after the one just added;
-                        // it sits at index kod_towaru + 1. It gets the same quantity, and every
+                        // it sits at index liczbaPozycjiPrzed + 1. It gets the same quantity, and every
                         // positive after-discount price and value is halved between it and pp.
                         // Example: net value 200 becomes 100 on each line. The extra line is
                         // filled first because pp's values are halved only after they are copied.
-                        pusta = (InsERT.SuPozycja)poze[kod_towaru + 1];
+                        pusta = (InsERT.SuPozycja)pozycje[liczbaPozycjiPrzed + 1];
                         pusta.IloscJm = preDokument.Produkty[i].Ilosc;
 
 
@@ -315,7 +315,7 @@ namespace NormeTor
                 // The document discount is applied after recalculation and then passed on to each
                 // position.
                 dok.RabatProcent = preDokument.Rabat;
-                poze.PrzeliczWedlugRabatu();
+                pozycje.PrzeliczWedlugRabatu();
             }
 
             //dla zamówień od klienta dopasowuję wartość dokumentu rabatem
