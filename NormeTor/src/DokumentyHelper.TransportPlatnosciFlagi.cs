@@ -81,8 +81,7 @@ namespace NormeTor
 
                     if (idTowaru > 0)
                     {
-                        var p = dok.Pozycje;
-                        InsERT.SuPozycja poz = p.Dodaj(idTowaru);
+                        InsERT.SuPozycja poz = dok.Pozycje.Dodaj(idTowaru);
                         // Net goes in first. Gross goes in only when it is at least the net value,
                         // and null on either side skips it. For example, net 100 and gross 123
                         // sets both, while net 100 and gross 0 sets only net.

@@ -390,7 +390,7 @@ namespace NormeTor
                                 || typ.Typ == ETypDokumentu_HandloMag.MM
                                 )
                             {
-                                znalezionyDok = (DbRetUni)ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
+                                znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
                             }
                             else
                             {
@@ -500,7 +500,7 @@ namespace NormeTor
                         var typ = TypyDokumentow_HandloMag.Wszystkie().Where(t => t.Typ == preDokument.TypDokumentu).FirstOrDefault();
                         if (typ != null)
                         {
-                            var znalezionyDok = (DbRetUni)ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
+                            var znalezionyDok = ZnajdzWgNrOryg(preDokument.NumerZewnetrzny, typ, Sub.MagazynId);
                             if (znalezionyDok != null)
                             {
                                 throw new Exception("Istnieje już taki dokument na tym magazynie - " + znalezionyDok.Value);
