@@ -37,7 +37,7 @@ namespace NormeTor
 				}
 				// This runs after the type lookup, so a document with Typ 1 and Podtyp 1 is always
 				// reported as RR, whatever the lookup gave.
-				if(dok.Typ == 1 && dok.Podtyp == 1)
+				if(dok.Typ == TypyDokumentow_HandloMag.RR.Typ_GT && dok.Podtyp == 1)
 				{
 					preDok.TypDokumentu = TypyDokumentow_HandloMag.RR.Typ;
 				}
