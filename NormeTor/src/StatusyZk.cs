@@ -20,9 +20,9 @@ namespace NormeTor
         /// <summary>
         /// A private constructor leaves the three static fields as the only instances.
         /// </summary>
-        private StatusyZk(EStatusZk skutek, string nazwa)
+        private StatusyZk(EStatusZk status, string nazwa)
         {
-            Status = skutek;
+            Status = status;
             Nazwa = nazwa;
         }
 

@@ -68,9 +68,9 @@ namespace NormeTor
         public static readonly TypyDokumentow_HandloMag ZD = new TypyDokumentow_HandloMag(
             PreEncjeERP.ETypDokumentu_HandloMag.ZD, "(ZD) Zlecenie Dostawy", 15);
 
-        private TypyDokumentow_HandloMag(PreEncjeERP.ETypDokumentu_HandloMag rozpoznawajWg, string nazwa, int typGT)
+        private TypyDokumentow_HandloMag(PreEncjeERP.ETypDokumentu_HandloMag typ, string nazwa, int typGT)
         {
-            Typ = rozpoznawajWg;
+            Typ = typ;
             Nazwa = nazwa;
             Typ_GT = typGT;
         }
