@@ -18,7 +18,7 @@ namespace NormeTor
             // throws to the caller instead of returning 0.
             if (TwManager.Istnieje(idTw))
             {
-                Towar goodToDelImsent = null;
+                Towar towar = null;
                 TwCena TowarCenaTemp = null;
 
                 decimal towarCena = 0;
@@ -27,7 +27,7 @@ namespace NormeTor
 
                 try
                 {
-                    goodToDelImsent = TwManager.Wczytaj(idTw);
+                    towar = TwManager.Wczytaj(idTw);
                     // Sprawdzamy jeszcze, w jaki sposób mamy nadawac ceny dla towaru
                     if (ustawienia.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.Narzut)
                     {
@@ -36,13 +36,13 @@ namespace NormeTor
                         if (idxCenyZakupu == -1)
                         {
                             // Cena zakupu jest pretendentem z kartoteki towaru
-                            towarCena = goodToDelImsent.CenaKartotekowa;
+                            towarCena = towar.CenaKartotekowa;
                         }
                         else
                         {
                             try
                             {
-                                TowarCenaTemp = goodToDelImsent.Ceny[idxCenyZakupu];
+                                TowarCenaTemp = towar.Ceny[idxCenyZakupu];
 
                                 towarCena = TowarCenaTemp.Netto;
                             }
@@ -51,7 +51,7 @@ namespace NormeTor
                                 // Warnings are sent only while a background worker is running;
                                 // otherwise the error is silent.
                                 if (Worker != null && Worker.IsBusy)
-                                    Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny zakupu [" + goodToDelImsent.Symbol + "] " + goodToDelImsent.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
+                                    Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny zakupu [" + towar.Symbol + "] " + towar.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
                             }
                         }
                         // Markup on the purchase price, e.g. 100 with SyncProdCenyNarzut 25 gives
@@ -61,21 +61,21 @@ namespace NormeTor
                     }
                     else if (ustawienia.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.NarzutDoKartotekowej)
                     {
-                        towarCena = goodToDelImsent.CenaKartotekowa;
+                        towarCena = towar.CenaKartotekowa;
                         towarCenaSyncWsad = towarCena * (decimal.One + ustawienia.SyncProdCenyNarzut.Value / 100);
                     }
                     else if (ustawienia.RodzajCenIndywidualnych == ERodzajCenIndywidualnych.Rabat)
                     {
                         try
                         {
-                            TowarCenaTemp = goodToDelImsent.Ceny[idxCenySprzedazy];
+                            TowarCenaTemp = towar.Ceny[idxCenySprzedazy];
 
                             towarCenaSprzedazy = TowarCenaTemp.Netto;
                         }
                         catch (Exception exc)
                         {
                             if (Worker != null && Worker.IsBusy)
-                                Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny sprzedaży [" + goodToDelImsent.Symbol + "] " + goodToDelImsent.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
+                                Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny sprzedaży [" + towar.Symbol + "] " + towar.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
                         }
                         // Discount on the selling price, e.g. 200 with SyncProdCenyRabat 10 gives
                         // 200 * 0.9 = 180. A failed read leaves the price at 0.
@@ -87,11 +87,11 @@ namespace NormeTor
                         {
                             // The price list name is matched case-insensitively, and the first
                             // match wins.
-                            PoziomCenowy cenikToUse = NormeTor.PobierzCenniki(true).FirstOrDefault(x => x.Nazwa.ToLower() == ustawienia.SyncProdCenyCennik.ToLower());
+                            PoziomCenowy cennik = NormeTor.PobierzCenniki(true).FirstOrDefault(x => x.Nazwa.ToLower() == ustawienia.SyncProdCenyCennik.ToLower());
 
-                            if (cenikToUse != null)
+                            if (cennik != null)
                             {
-                                TowarCenaTemp = goodToDelImsent.Ceny[cenikToUse.Numer];
+                                TowarCenaTemp = towar.Ceny[cennik.Numer];
 
                                 towarCenaSyncWsad = TowarCenaTemp.Netto;
                             }
@@ -105,7 +105,7 @@ namespace NormeTor
                         catch (Exception exc)
                         {
                             if (Worker != null && Worker.IsBusy)
-                                Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny sprzedaży [" + goodToDelImsent.Symbol + "] " + goodToDelImsent.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
+                                Worker.ReportProgress(-1, new WiadomoscLoga("Błąd przy pobieraniu ceny sprzedaży [" + towar.Symbol + "] " + towar.Nazwa + ": " + exc.Message, ERodzajInfo.Ostrzezenie));
                         }
                     }
                     else
@@ -124,9 +124,9 @@ namespace NormeTor
                 {
                     try
                     {
-                        // Runs even when loading failed. goodToDelImsent is then null, and the
+                        // Runs even when loading failed. towar is then null, and the
                         // exception this raises is ignored.
-                        goodToDelImsent.Zamknij();
+                        towar.Zamknij();
                     }
                     catch
                     {
