@@ -346,7 +346,7 @@ namespace NormeTor
         /// <returns>Id towaru gdy istnieje, 0 gdy nie istnieje.</returns>
         public int CzyIstnieje( PreTowar preTowar, ERozpoznajTowarWg klucz )
         {
-            int czy_cojestjakies = 0;
+            int idTowaru = 0;
             string szukanaTowar = "";
             InsERT.Towar szukanyTw = null;
             if ( klucz == ERozpoznajTowarWg.Symbol )
@@ -413,7 +413,7 @@ namespace NormeTor
             // is still returned.
             if ( szukanyTw != null )
             {
-                czy_cojestjakies = szukanyTw.Identyfikator;
+                idTowaru = szukanyTw.Identyfikator;
                 try
                 {
                     szukanyTw.Zamknij();
@@ -422,7 +422,7 @@ namespace NormeTor
             }
 
             // Returns 0 when nothing is found, otherwise the identifier of the found record.
-            return czy_cojestjakies;
+            return idTowaru;
         }
 
         /// <summary>
