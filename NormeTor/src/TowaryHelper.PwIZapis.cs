@@ -118,22 +118,22 @@ namespace NormeTor
         int DodajPodmiotProsty(string nazwa)
         {
             int idPodmiotu = -1;
-            InsERT.Kontrahent km = null;
+            InsERT.Kontrahent kh = null;
             try
             {
                 //Zakładanie kartoteki
-                km = KhManager.DodajKontrahenta();
+                kh = KhManager.DodajKontrahenta();
                 string symPodmiotu = nazwa;
                 // The symbol is the name cut to 20 characters, e.g. a 32-character name gives its
                 // first 20 characters. Two names with the same first 20 characters give the same
                 // symbol.
                 if (symPodmiotu.Length > 20)
                     symPodmiotu = symPodmiotu.Substring(0, 20);
-                km.Symbol = symPodmiotu;
-                km.Nazwa = nazwa;
-                km.Zapisz();
+                kh.Symbol = symPodmiotu;
+                kh.Nazwa = nazwa;
+                kh.Zapisz();
 
-                idPodmiotu = km.Identyfikator;
+                idPodmiotu = kh.Identyfikator;
             }
             catch (Exception ex)
             {
@@ -141,11 +141,11 @@ namespace NormeTor
             }
             finally
             {
-                // km stays null when DodajKontrahenta throws; the empty catch also absorbs the
+                // kh stays null when DodajKontrahenta throws; the empty catch also absorbs the
                 // resulting exception from Zamknij.
                 try
                 {
-                    km.Zamknij();
+                    kh.Zamknij();
                 }
                 catch { }
             }
