@@ -72,12 +72,12 @@ namespace NormeTor
 				objCommand2.CommandType = ADODB.CommandTypeEnum.adCmdText;
 				// Writes id + 1 back, for example 17 becomes 18, so the next DodajCeche inserts
 				// with 18.
-				ADODB.Parameter wartownik = objCommand2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
+				ADODB.Parameter IdoWartosc = objCommand2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
 					ADODB.ParameterDirectionEnum.adParamInput, 10000, id + 1);
 
 				objRecordsAffected = System.Type.Missing;
 				objParams = System.Type.Missing;
-				objCommand2.Parameters.Append(wartownik);
+				objCommand2.Parameters.Append(IdoWartosc);
 				objCommand2.Execute(out objRecordsAffected, ref objParams, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
 				test.Close();
@@ -150,12 +150,12 @@ namespace NormeTor
 									 "WHERE ido_nazwa = 'sl_GrupaTw';";
 				objCommand2.CommandText = SqlCommand2;
 				objCommand2.CommandType = ADODB.CommandTypeEnum.adCmdText;
-				ADODB.Parameter wartownik = objCommand2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
+				ADODB.Parameter IdoWartosc = objCommand2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
 					ADODB.ParameterDirectionEnum.adParamInput, 10000, id + 1);
 
 				objRecordsAffected = System.Type.Missing;
 				objParams = System.Type.Missing;
-				objCommand2.Parameters.Append(wartownik);
+				objCommand2.Parameters.Append(IdoWartosc);
 				objCommand2.Execute(out objRecordsAffected, ref objParams, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
 				test.Close();
