@@ -583,7 +583,7 @@ namespace NormeTor
 
 		public decimal PobierzIloscRezerwacji(int idTw, int idMag)
 		{
-			decimal stan = 0;
+			decimal iloscRez = 0;
 			ADODB.Recordset rstest = new ADODB.Recordset();
 			string TestSql = "SELECT st_Stan, st_StanRez FROM tw_Stan WHERE st_TowId="
 				+ idTw + " AND st_MagId=" + idMag;
@@ -596,11 +596,11 @@ namespace NormeTor
 			while (!rstest.EOF)
 			{
 				// Reads the reserved quantity from the same tw_Stan row; a missing row gives 0.
-				stan = (decimal)(rstest.Fields["st_StanRez"].Value);
+				iloscRez = (decimal)(rstest.Fields["st_StanRez"].Value);
 				break;
 			}
 			rstest.Close();
-			return stan;
+			return iloscRez;
 		}
 
 		public bool CzyWlaczonyAutoSymbol()
