@@ -335,19 +335,19 @@ namespace NormeTor
 		}
 
 		/// <summary>
-		/// Znajduje ID towaru wzgledem przekazanego Opisu
+		/// Znajduje ID towaru wzgledem przekazanej nazwy
 		/// </summary>
-		/// <param name="opisTowaru">Opis towaru do znalezienia  </param>
-		public int PobierzId(string opisTowaru)
+		/// <param name="nazwaTowaru">Nazwa towaru do znalezienia  </param>
+		public int PobierzId(string nazwaTowaru)
 		{
 			// Looks the product up by tw_Nazwa. Returns -1 when nothing matches or on error, and
 			// the last row read when names repeat.
 			int id = -1;
 			try
 			{
-				opisTowaru = opisTowaru.Replace("'", "''");
+				nazwaTowaru = nazwaTowaru.Replace("'", "''");
 				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + opisTowaru + "'";
+				string TestSql = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + nazwaTowaru + "'";
 
 				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
