@@ -395,20 +395,20 @@ namespace NormeTor
                 {
                     if (!string.IsNullOrWhiteSpace(preTw.DodatkoweJm[i].DodJm))
                     {
-                        bool czyDodacNowaJm = false;
+                        bool czyIstniejeJm = false;
                         for (int k = 1; k <= tw.Miary.Liczba; k++)
                         {
                             // An existing unit with the same code, compared case-sensitively, is
                             // updated in place, and a new one is added only when there is no
-                            // match. Here the flag means "found", despite its name.
+                            // match.
                             if (tw.Miary[k].Kod == preTw.DodatkoweJm[i].DodJm)
                             {
                                 tw.Miary[k].Przelicznik = preTw.DodatkoweJm[i].Przelicznik;
                                 tw.Miary[k].JednostkaPorownawcza = preTw.DodatkoweJm[i].CzyPorownawcza;
-                                czyDodacNowaJm = true;
+                                czyIstniejeJm = true;
                             }
                         }
-                        if (!czyDodacNowaJm)
+                        if (!czyIstniejeJm)
                         {
                             TwJm nowaJM = tw.Miary.Dodaj(preTw.DodatkoweJm[i].DodJm);
                             nowaJM.Przelicznik = preTw.DodatkoweJm[i].Przelicznik;
@@ -434,18 +434,18 @@ namespace NormeTor
                     {
                         // Here the flag means the code already exists on the item. Adding only
                         // when it is absent keeps a re-import from creating duplicate barcodes.
-                        bool dodac = false;
+                        bool istnieje = false;
 
                         for (int k = 1; k <= tw.KodyKreskowe.Liczba; k++)
                         {
                             var kk = (TwKodKreskowy)tw.KodyKreskowe[k];
                             if (kk.Kod == preTw.KodyKreskoweDodatkowe[i])
                             {
-                                dodac = true;
+                                istnieje = true;
                             }
                         }
 
-                        if (!dodac)
+                        if (!istnieje)
                         {
                             tw.KodyKreskowe.Dodaj(preTw.KodyKreskoweDodatkowe[i]);
                         }
@@ -477,7 +477,7 @@ namespace NormeTor
                         idCechy = this.PobierzIdCechy(preTw.Cechy[i]);
                         if (idCechy > 0)
                         {
-                            bool dodac = false;
+                            bool istnieje = false;
                             // A feature already linked to the item is not added again, which keeps
                             // repeated imports idempotent.
                             for (int k = 1; k <= tw.Cechy.Liczba; k++)
@@ -485,10 +485,10 @@ namespace NormeTor
                                 var cecha = (TwCecha)tw.Cechy[k];
                                 if (cecha.Id == idCechy)
                                 {
-                                    dodac = true;
+                                    istnieje = true;
                                 }
                             }
-                            if (!dodac)
+                            if (!istnieje)
                             {
                                 tw.Cechy.Dodaj(idCechy);
                             }
