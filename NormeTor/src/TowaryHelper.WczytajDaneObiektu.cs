@@ -170,8 +170,7 @@ namespace NormeTor
                 {
                     if (!string.IsNullOrWhiteSpace(preTw.PLU))
                     {
-                        int numerPLU = int.Parse(preTw.PLU);
-                        tw.PLU = numerPLU;
+                        tw.PLU = int.Parse(preTw.PLU);
                     }
                 }
                 catch (Exception)
@@ -545,8 +544,7 @@ namespace NormeTor
             // for that level. The sale level from settings is used without a null check.
             if (preTw.CenaNetto > 0)
             {
-                var cena = tw.Ceny[this.NormeTor.Ustawienia.PoziomCenSprzedazy.Numer];
-                cena.Netto = preTw.CenaNetto;
+                tw.Ceny[this.NormeTor.Ustawienia.PoziomCenSprzedazy.Numer].Netto = preTw.CenaNetto;
             }
         }
     }
