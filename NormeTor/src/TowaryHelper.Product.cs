@@ -370,7 +370,7 @@ namespace NormeTor
                         // If reading the excise amount throws, Excise may already be set while
                         // ExcisePrice stays unset.
                         produkt.Excise = towar.PodlegaAkcyzie;
-                        produkt.ExcisePrice = (decimal) towar.KwotaAkcyzy;
+                        produkt.ExcisePrice = towar.KwotaAkcyzy;
                     } catch (Exception ) { }
 
 

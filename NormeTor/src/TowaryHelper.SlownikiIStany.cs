@@ -819,7 +819,7 @@ namespace NormeTor
 				// than the list is saved.
 				try
 				{
-					((SuPozycja)objSuPozycje.Dodaj(towary[i].TwId)).IloscJm = towary[i].Stan;
+					objSuPozycje.Dodaj(towary[i].TwId).IloscJm = towary[i].Stan;
 				}
 				catch (Exception)
 				{

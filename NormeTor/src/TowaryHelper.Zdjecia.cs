@@ -31,7 +31,7 @@ namespace NormeTor
             {
                 try
                 {
-                    towar = TwManager.Wczytaj((int)idTw);
+                    towar = TwManager.Wczytaj(idTw);
                 } catch (Exception e) { throw new Exception("Nie udało się wczytać towaru: "+e.Message); }
 
                 if (towar != null)
