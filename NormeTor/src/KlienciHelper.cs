@@ -51,27 +51,27 @@ namespace NormeTor
         /// <returns></returns>
         public InsERT.Kontrahent Znajdz(NormeTor.PreEncjeERP.PreKlient preKontrahent, ERozpoznajKontrahentaWg klucz)
         {
-            InsERT.Kontrahent khNowy = null;
+            InsERT.Kontrahent kh = null;
 
-            string klucz_ = "";
+            string wartoscKlucza = "";
 
-            // Dowolne leaves klucz_ empty because each key is read from the record separately
+            // Dowolne leaves wartoscKlucza empty because each key is read from the record separately
             // below.
             if(klucz == ERozpoznajKontrahentaWg.Symbol)
             {
-                klucz_ = preKontrahent.Symbol;
+                wartoscKlucza = preKontrahent.Symbol;
             }
             else if(klucz == ERozpoznajKontrahentaWg.NIP)
             {
-                klucz_ = preKontrahent.NIP;
+                wartoscKlucza = preKontrahent.NIP;
             }
             else if(klucz == ERozpoznajKontrahentaWg.EMail)
             {
-                klucz_ = preKontrahent.Email;
+                wartoscKlucza = preKontrahent.Email;
             }
             else if (klucz == ERozpoznajKontrahentaWg.Dowolne)
             {
-                klucz_ = "";
+                wartoscKlucza = "";
             }
             else
             {
@@ -85,19 +85,19 @@ namespace NormeTor
                 // skipped silently because the flag passed is false.
                 if(klucz == ERozpoznajKontrahentaWg.Dowolne)
                 {
-                    khNowy = Znajdz(preKontrahent.Symbol, ERozpoznajKontrahentaWg.Symbol,false);
-                    if (khNowy == null)
+                    kh = Znajdz(preKontrahent.Symbol, ERozpoznajKontrahentaWg.Symbol,false);
+                    if (kh == null)
                     {
-                        khNowy = Znajdz(preKontrahent.NIP, ERozpoznajKontrahentaWg.NIP, false);
+                        kh = Znajdz(preKontrahent.NIP, ERozpoznajKontrahentaWg.NIP, false);
                     }
-                    if (khNowy == null)
+                    if (kh == null)
                     {
-                        khNowy = Znajdz(preKontrahent.Email, ERozpoznajKontrahentaWg.EMail, false);
+                        kh = Znajdz(preKontrahent.Email, ERozpoznajKontrahentaWg.EMail, false);
                     }
                 }
                 else
                 {
-                    khNowy = Znajdz(klucz_, klucz);
+                    kh = Znajdz(wartoscKlucza, klucz);
                 }
             }
             catch (Exception e)
@@ -107,7 +107,7 @@ namespace NormeTor
                 throw new Exception("Błąd podczas wyszukiwania kontrahenta według klucza " + klucz.ToString() + ": " + e.Message);
             }
 
-            return khNowy;
+            return kh;
         }
         /// <summary>
         /// Wyszukuje kontrahenta na podstawie danej wartości i klucza
@@ -239,24 +239,24 @@ namespace NormeTor
         {
             // Zero means no customer was found.
             int IdKh = 0;
-            string klucz_ = "";
+            string wartoscKlucza = "";
             InsERT.Kontrahent kh = null;
 
             if (klucz == ERozpoznajKontrahentaWg.Symbol)
             {
-                klucz_ = preKontrahent.Symbol;
+                wartoscKlucza = preKontrahent.Symbol;
             }
             else if (klucz == ERozpoznajKontrahentaWg.NIP)
             {
-                klucz_ = preKontrahent.NIP;
+                wartoscKlucza = preKontrahent.NIP;
             }
             else if (klucz == ERozpoznajKontrahentaWg.EMail)
             {
-                klucz_ = preKontrahent.Email;
+                wartoscKlucza = preKontrahent.Email;
             }
             else if (klucz == ERozpoznajKontrahentaWg.Dowolne)
             {
-                klucz_ = "";
+                wartoscKlucza = "";
             }
             else
             {
@@ -285,7 +285,7 @@ namespace NormeTor
                 }
                 else
                 {
-                    kh = Znajdz(klucz_, klucz);
+                    kh = Znajdz(wartoscKlucza, klucz);
                 }
             }
             catch (Exception e)
