@@ -309,8 +309,8 @@ namespace NormeTor
                             // TradeCreditDays is set only when a payment form with this ID exists.
                             // Otherwise it stays unset and the remaining credit limits are still
                             // copied.
-                            var terminy = NormeTor.FormyPlatnosci().FirstOrDefault(x => x.ID == kh.KredytKupieckiTerminId);
-                            if (terminy != null) customer.TradeCreditDays = terminy.Termin;
+                            var forma = NormeTor.FormyPlatnosci().FirstOrDefault(x => x.ID == kh.KredytKupieckiTerminId);
+                            if (forma != null) customer.TradeCreditDays = forma.Termin;
                         }
 
 

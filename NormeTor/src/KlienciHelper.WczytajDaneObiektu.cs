@@ -397,9 +397,9 @@ namespace NormeTor
             {
                 try
                 {
-                    int idrabatu = PobierzIdRabatu(preKontrahent.RabatNazwa);
-                    if (idrabatu > 0)
-                        kh.RabatPrzySprzedazyId = idrabatu;
+                    int idRabatu = PobierzIdRabatu(preKontrahent.RabatNazwa);
+                    if (idRabatu > 0)
+                        kh.RabatPrzySprzedazyId = idRabatu;
                 }
                 catch (Exception ex)
                 {
@@ -451,17 +451,17 @@ namespace NormeTor
                 kh.GotowkaProcent = preKontrahent.GotowkaDomyslnie;
 
                 // The five payment-form percentages must add up to 100. A shortfall is added to
-                // cash: e.g. transfer 30 and card 20 give d = 50, so cash becomes 50. An excess
+                // cash: e.g. transfer 30 and card 20 give roznica = 50, so cash becomes 50. An excess
                 // cannot be split sensibly, so everything is reset to 100% cash and a warning is
                 // logged.
-                decimal d = 100 - (kh.GotowkaProcent + kh.KartaPlatniczaProcent + kh.KredytKupieckiProcent + kh.KredytRatalnyProcent + kh.PrzelewProcent);
-                if (d > 0)
+                decimal roznica = 100 - (kh.GotowkaProcent + kh.KartaPlatniczaProcent + kh.KredytKupieckiProcent + kh.KredytRatalnyProcent + kh.PrzelewProcent);
+                if (roznica > 0)
                 {
                     // Cash absorbs the remainder, so an import with all percentages 0 ends as 100%
                     // cash without a warning.
-                    kh.GotowkaProcent += d;
+                    kh.GotowkaProcent += roznica;
                 }
-                else if (d < 0)
+                else if (roznica < 0)
                 {
                     kh.GotowkaProcent = 100;
                     kh.KartaPlatniczaProcent = 0;
