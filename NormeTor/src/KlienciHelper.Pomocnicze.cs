@@ -450,44 +450,44 @@ namespace NormeTor
                 string sql = "SELECT ido_wartosc FROM ins_ident WHERE ido_nazwa = 'sl_CechaKh'";
                 rsTemp.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
                 rsTemp.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenStatic, ADODB.LockTypeEnum.adLockReadOnly, -1);
-                int atrybId = 0;
+                int idCechy = 0;
                 // Only the first row of the counter is read. If no row exists, the ID stays 0.
                 while (!rsTemp.EOF)
                 {
-                    atrybId = (int)rsTemp.Fields["ido_wartosc"].Value;
+                    idCechy = (int)rsTemp.Fields["ido_wartosc"].Value;
                     break;
                 }
 
                 // The insert uses the counter's current value as the new ID, so the counter is
                 // raised only after the insert has succeeded.
-                string sqlAddAtrybut = "INSERT INTO sl_CechaKh (ckh_Id,ckh_Nazwa) VALUES(?,?);";
+                string sqlDodajCeche = "INSERT INTO sl_CechaKh (ckh_Id,ckh_Nazwa) VALUES(?,?);";
                 ADODB.Command cmdWykonajSQL = new ADODB.Command();
                 cmdWykonajSQL.ActiveConnection = SubConn;
-                cmdWykonajSQL.CommandText = sqlAddAtrybut;
+                cmdWykonajSQL.CommandText = sqlDodajCeche;
                 cmdWykonajSQL.CommandType = ADODB.CommandTypeEnum.adCmdText;
-                ADODB.Parameter paramSQLcelIdent = cmdWykonajSQL.CreateParameter("ckh_Id", ADODB.DataTypeEnum.adInteger, ADODB.ParameterDirectionEnum.adParamInput, 10000, atrybId);
-                cmdWykonajSQL.Parameters.Append(paramSQLcelIdent);
+                ADODB.Parameter paramIdCechy = cmdWykonajSQL.CreateParameter("ckh_Id", ADODB.DataTypeEnum.adInteger, ADODB.ParameterDirectionEnum.adParamInput, 10000, idCechy);
+                cmdWykonajSQL.Parameters.Append(paramIdCechy);
 
                 // The name parameter holds 50 characters, the same limit PrzygotujDoZapisu applies
                 // to features.
-                ADODB.Parameter paramSQLcelIdentWartosc = cmdWykonajSQL.CreateParameter("ckh_Nazwa", ADODB.DataTypeEnum.adVarChar, ADODB.ParameterDirectionEnum.adParamInput, 50, nazwaCechy);
-                cmdWykonajSQL.Parameters.Append(paramSQLcelIdentWartosc);
+                ADODB.Parameter paramNazwaCechy = cmdWykonajSQL.CreateParameter("ckh_Nazwa", ADODB.DataTypeEnum.adVarChar, ADODB.ParameterDirectionEnum.adParamInput, 50, nazwaCechy);
+                cmdWykonajSQL.Parameters.Append(paramNazwaCechy);
 
                 object recordsAffected = Type.Missing;
                 object parameters = Type.Missing;
-                // Option 128 is adExecuteNoRecords. The command returns no recordset.
-                cmdWykonajSQL.Execute(out recordsAffected, ref parameters, 128);
+                // The command returns no recordset.
+                cmdWykonajSQL.Execute(out recordsAffected, ref parameters, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
                 ADODB.Command cmdWykonajSQL2 = new ADODB.Command();
                 cmdWykonajSQL2.ActiveConnection = SubConn;
-                // Stores atrybId + 1, so the next feature gets the following ID.
+                // Stores idCechy + 1, so the next feature gets the following ID.
                 cmdWykonajSQL2.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_CechaKh';";
                 cmdWykonajSQL2.CommandType = ADODB.CommandTypeEnum.adCmdText;
-                ADODB.Parameter paramSQLcelIdent2 = cmdWykonajSQL2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger, ADODB.ParameterDirectionEnum.adParamInput, 10000, atrybId + 1);
+                ADODB.Parameter paramNastepnyId = cmdWykonajSQL2.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger, ADODB.ParameterDirectionEnum.adParamInput, 10000, idCechy + 1);
                 recordsAffected = Type.Missing;
                 parameters = Type.Missing;
-                cmdWykonajSQL2.Parameters.Append(paramSQLcelIdent2);
-                cmdWykonajSQL2.Execute(out recordsAffected, ref parameters, 128);
+                cmdWykonajSQL2.Parameters.Append(paramNastepnyId);
+                cmdWykonajSQL2.Execute(out recordsAffected, ref parameters, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
                 rsTemp.Close();
 
