@@ -48,10 +48,10 @@ namespace NormeTor
 
 
 
-                string SDK_SQLCommand = @"INSERT INTO sl_GrupaKh (grk_Id,grk_Nazwa) VALUES(?,?);";
+                string SQLInsert = @"INSERT INTO sl_GrupaKh (grk_Id,grk_Nazwa) VALUES(?,?);";
                 ADODB.Command InsertCommand = new ADODB.Command();
                 InsertCommand.ActiveConnection = this.SubConn;
-                InsertCommand.CommandText = SDK_SQLCommand;
+                InsertCommand.CommandText = SQLInsert;
                 InsertCommand.CommandType = ADODB.CommandTypeEnum.adCmdText;
 
                 ADODB.Parameter idParam = InsertCommand.CreateParameter("grk_Id", ADODB.DataTypeEnum.adInteger,
@@ -75,18 +75,18 @@ namespace NormeTor
                 // insert leaves it unchanged. Reading, inserting and updating are separate
                 // commands with nothing shown holding them together, so two callers running at
                 // once can read the same id.
-                ADODB.Command SDK_idCommand = new ADODB.Command();
-                SDK_idCommand.ActiveConnection = this.SubConn;
-                SDK_idCommand.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_GrupaKh';";
-                SDK_idCommand.CommandType = ADODB.CommandTypeEnum.adCmdText;
+                ADODB.Command UpdateCommand = new ADODB.Command();
+                UpdateCommand.ActiveConnection = this.SubConn;
+                UpdateCommand.CommandText = "UPDATE ins_ident SET ido_wartosc = ? WHERE ido_nazwa = 'sl_GrupaKh';";
+                UpdateCommand.CommandType = ADODB.CommandTypeEnum.adCmdText;
 
-                ADODB.Parameter idNumerParam = SDK_idCommand.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
+                ADODB.Parameter idNumerParam = UpdateCommand.CreateParameter("ido_wartosc", ADODB.DataTypeEnum.adInteger,
                                                     ADODB.ParameterDirectionEnum.adParamInput, 10000, id+1);
                 recordsAffected = Type.Missing;
                 dummy = Type.Missing;
 
-                SDK_idCommand.Parameters.Append(idNumerParam);
-                SDK_idCommand.Execute(out recordsAffected, ref dummy, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
+                UpdateCommand.Parameters.Append(idNumerParam);
+                UpdateCommand.Execute(out recordsAffected, ref dummy, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
 
 
@@ -98,7 +98,7 @@ namespace NormeTor
             {
                 // The recordset is closed only if it is still open, because a failure after the
                 // earlier Close would otherwise throw a second time.
-                if (subRs != null && subRs.State == 1) subRs.Close(); // 1 = otwarty
+                if (subRs != null && subRs.State == (int)ADODB.ObjectStateEnum.adStateOpen) subRs.Close();
                 return false;
             }
 
