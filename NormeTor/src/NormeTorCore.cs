@@ -74,14 +74,14 @@ namespace NormeTor
             {
                 //Call Method On Gt Interface
 
-                int Uruchomienie = 0;
-                int Tryb = 2;
+                int typDopasowania = 0;
+                int typUruchomienia = 2;
 
                 // In automatic mode no server, database or credentials are set, so the launch
                 // relies entirely on the settings gt already holds.
                 if (Automatycznie)
                 {
-                    Sub = (InsERT.Subiekt)gt.Uruchom(Uruchomienie, Tryb);
+                    Sub = (InsERT.Subiekt)gt.Uruchom(typDopasowania, typUruchomienia);
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace NormeTor
                         gt.OperatorHaslo = dodatki.Szyfruj(insOpHaslo);
                     }
 
-                    Sub = (InsERT.Subiekt)gt.Uruchom(Uruchomienie, Tryb);
+                    Sub = (InsERT.Subiekt)gt.Uruchom(typDopasowania, typUruchomienia);
                 }
 
 
@@ -781,7 +781,7 @@ namespace NormeTor
                 // recordset is closed if still open, and -1 is returned.
                 if (recordset != null)
                 {
-                    if (recordset.State == 1)
+                    if (recordset.State == (int)ADODB.ObjectStateEnum.adStateOpen)
                         recordset.Close();
                 }
             }
