@@ -129,12 +129,12 @@ namespace NormeTor.PreEncjeERP
                 return datetime;
             }
 
-            CultureInfo enUS = new CultureInfo("pl-PL");
+            CultureInfo plPL = new CultureInfo("pl-PL");
             // Union drops duplicate patterns. TryParseExact tries layouts in array order, so
             // M-d-yyyy wins over dd-MM-yyyy when both fit.
-            string[] formats = new string[] { "M-d-yyyy", "dd-MM-yyyy", "MM-dd-yyyy", "M.d.yyyy", "dd.MM.yyyy", "MM.dd.yyyy" }.Union(enUS.DateTimeFormat.GetAllDateTimePatterns()).ToArray();
+            string[] formats = new string[] { "M-d-yyyy", "dd-MM-yyyy", "MM-dd-yyyy", "M.d.yyyy", "dd.MM.yyyy", "MM.dd.yyyy" }.Union(plPL.DateTimeFormat.GetAllDateTimePatterns()).ToArray();
 
-            if (DateTime.TryParseExact(input, formats, enUS, DateTimeStyles.AssumeLocal, out DateTime dt))
+            if (DateTime.TryParseExact(input, formats, plPL, DateTimeStyles.AssumeLocal, out DateTime dt))
             {
                 datetime = dt;
                 return datetime;
