@@ -25,10 +25,10 @@ namespace NormeTor.PreEncjeERP
         /// <summary>
         /// Tworzy magazyn o podanym symbolu i nazwie.
         /// </summary>
-        public PreMagazyn(string Symbol, string Nazwa)
+        public PreMagazyn(string symbol, string nazwa)
         {
-            this.Symbol = Symbol;
-            this.Nazwa = Nazwa;
+            this.Symbol = symbol;
+            this.Nazwa = nazwa;
         }
 
         

@@ -18,10 +18,10 @@ namespace NormeTor.PreEncjeERP
 
         }
 
-        public Waluta(string Symbol, string Nazwa)
+        public Waluta(string symbol, string nazwa)
         {
-            this.Symbol = Symbol;
-            this.Nazwa = Nazwa;
+            this.Symbol = symbol;
+            this.Nazwa = nazwa;
         }
     }
 }
