@@ -240,7 +240,7 @@ namespace InsERT
     }
 
     /// <summary>
-    /// Barcode collection. Elements are returned as IDispatch and must be cast to TwKodyKreskowy by
+    /// Barcode collection. Elements are returned as IDispatch and must be cast to TwKodKreskowy by
     /// the caller.
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
