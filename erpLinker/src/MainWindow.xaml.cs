@@ -725,7 +725,7 @@ namespace erpLinker
             {
                 // Each "]" in the database name is doubled so the name stays one bracketed
                 // identifier; for example, a]b becomes [a]]b].
-                string textSpytanie = "select uz_Id, uz_Identyfikator, uz_Nazwisko, uz_Imie from [" + podmiot.Replace("]", "]]") + "].[dbo].[pd_Uzytkownik]";
+                string textZapytanie = "select uz_Id, uz_Identyfikator, uz_Nazwisko, uz_Imie from [" + podmiot.Replace("]", "]]") + "].[dbo].[pd_Uzytkownik]";
                 try
                 {
                     // Reopens only a closed connection, from the last good builder. When called
@@ -736,23 +736,23 @@ namespace erpLinker
                         sqlConn.Open();
                     }
 
-                    using (SqlCommand cmdSpytanie = new SqlCommand(textSpytanie, sqlConn))
+                    using (SqlCommand cmdZapytanie = new SqlCommand(textZapytanie, sqlConn))
                     {
-                        using (SqlDataAdapter adapterSpytanie = new SqlDataAdapter(cmdSpytanie))
+                        using (SqlDataAdapter adapterZapytanie = new SqlDataAdapter(cmdZapytanie))
                         {
-                            DataTable tabelaSpytanie = new DataTable();
-                            adapterSpytanie.Fill(tabelaSpytanie);
+                            DataTable tabelaZapytanie = new DataTable();
+                            adapterZapytanie.Fill(tabelaZapytanie);
                             userzy = new List<InsUzytkownik>();
-                            for (int x = 0; x < tabelaSpytanie.Rows.Count; x++)
+                            for (int x = 0; x < tabelaZapytanie.Rows.Count; x++)
                             {
                                 InsUzytkownik user = new InsUzytkownik();
                                 // The direct cast needs uz_Id to be an int. A null or other type
                                 // throws, which the outer catch swallows, leaving the list with
                                 // the rows read so far.
-                                user.Id = (int)tabelaSpytanie.Rows[x]["uz_Id"];
-                                user.Login = tabelaSpytanie.Rows[x]["uz_Identyfikator"].ToString();
-                                user.Nazwisko = tabelaSpytanie.Rows[x]["uz_Nazwisko"].ToString();
-                                user.Imie = tabelaSpytanie.Rows[x]["uz_Imie"].ToString();
+                                user.Id = (int)tabelaZapytanie.Rows[x]["uz_Id"];
+                                user.Login = tabelaZapytanie.Rows[x]["uz_Identyfikator"].ToString();
+                                user.Nazwisko = tabelaZapytanie.Rows[x]["uz_Nazwisko"].ToString();
+                                user.Imie = tabelaZapytanie.Rows[x]["uz_Imie"].ToString();
                                 userzy.Add(user);
                             }
                             // Resetting to null first forces the combo to rebind to the new list.
