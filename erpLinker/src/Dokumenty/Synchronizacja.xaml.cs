@@ -434,10 +434,10 @@ namespace erpLinker.Dokumenty
                                     SenderStatus = EDocumentStatus.Active,
                                     Type = "FS"
                                 };
-                                int sendSuccess = -1;
+                                int idZew = -1;
                                 try
                                 {
-                                    sendSuccess = UstawieniaGlobalne.ApiHelper.DocumentsManager.Send(docToSend);
+                                    idZew = UstawieniaGlobalne.ApiHelper.DocumentsManager.Send(docToSend);
                                 }
                                 catch (Exception ex)
                                 {
@@ -446,7 +446,7 @@ namespace erpLinker.Dokumenty
 
                                 // The id returned by Send is written as the subtitle. The status
                                 // sync later reads it back as an int.
-                                try { UstawieniaGlobalne.ERPHelper.Dokumenty.DopiszPodTytul(docList[d].ID, sendSuccess.ToString()); }
+                                try { UstawieniaGlobalne.ERPHelper.Dokumenty.DopiszPodTytul(docList[d].ID, idZew.ToString()); }
                                 catch (Exception ex)
                                 { docsSyncBgWorker.ReportProgress(0, new WiadomoscLoga("Nie udało sie dodać podtytułu z ID do FS " + docList[d].Value + " w Subiekcie - " + ex.Message, ERodzajInfo.Ostrzezenie)); }
                                 try
@@ -747,10 +747,10 @@ namespace erpLinker.Dokumenty
         private string SerializujPreDokument(PreDokument preDok)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(PreDokument));
-            using (StringWriter reader = new StringWriter())
+            using (StringWriter writer = new StringWriter())
             {
-                serializer.Serialize(reader, preDok);
-                return reader.ToString();
+                serializer.Serialize(writer, preDok);
+                return writer.ToString();
             }
         }
         /// <summary>
