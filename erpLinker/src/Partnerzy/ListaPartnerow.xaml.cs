@@ -615,17 +615,17 @@ namespace erpLinker.Partnerzy
       if (kat != null)
         partnerSettings.SyncDocKategoria = kat.Nazwa;
 
-      var RozpoznawanieTwrez = comboBoxSyncDokumentowRozpoznajTwWg.SelectedItem as RozpoznawanieTowarow;
-      if (RozpoznawanieTwrez != null)
-        partnerSettings.SyncDocRozponawanieProduktow = RozpoznawanieTwrez.RozpoznawanieWg;
+      var rozpoznawanie = comboBoxSyncDokumentowRozpoznajTwWg.SelectedItem as RozpoznawanieTowarow;
+      if (rozpoznawanie != null)
+        partnerSettings.SyncDocRozponawanieProduktow = rozpoznawanie.RozpoznawanieWg;
 
-      var GdyNieZnalezionoTw = comboBoxSyncDokumentowGdyNieZnalezionoProduktu.SelectedItem as GdyNieZnalezionoTw;
-      if (GdyNieZnalezionoTw != null)
-        partnerSettings.SyncDocGdyNieZnalezionoTw = GdyNieZnalezionoTw.GdyNieMaTw;
+      var gdyNieZnaleziono = comboBoxSyncDokumentowGdyNieZnalezionoProduktu.SelectedItem as GdyNieZnalezionoTw;
+      if (gdyNieZnaleziono != null)
+        partnerSettings.SyncDocGdyNieZnalezionoTw = gdyNieZnaleziono.GdyNieMaTw;
 
-      var UstawStatusZk = comboBoxSyncDokumentowStatusZK.SelectedItem as StatusyZk;
-      if (UstawStatusZk != null)
-        partnerSettings.SyncDocUstawStatusZk = UstawStatusZk.Status;
+      var statusZk = comboBoxSyncDokumentowStatusZK.SelectedItem as StatusyZk;
+      if (statusZk != null)
+        partnerSettings.SyncDocUstawStatusZk = statusZk.Status;
 
 
       // Syncronizacja produktu cen indywidualnych
