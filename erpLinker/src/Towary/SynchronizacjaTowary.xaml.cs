@@ -216,8 +216,7 @@ namespace erpLinker.Towary
                                                     
                                                     if (wybrane_magazyny.Count > 0)
                                                     {
-                                                        decimal sumaryczny_stan = UstawieniaGlobalne.ERPHelper.Towary.PobierzStanSumaryczny(products[i], wybrane_magazyny, UIManager.Ustawienia.Prod_Stany_UwzgledniajRezerwacje);
-                                                        p.Stock = sumaryczny_stan;
+                                                        p.Stock = UstawieniaGlobalne.ERPHelper.Towary.PobierzStanSumaryczny(products[i], wybrane_magazyny, UIManager.Ustawienia.Prod_Stany_UwzgledniajRezerwacje);
                                                     }
 
                                                 }

@@ -347,8 +347,8 @@ namespace erpLinker.Ustawienia
                 // change the stored settings object before the next save.
                 UIManager.Ustawienia.Prod_Stany_WybraneMagazyny = WybraneMagazyny;
                 UIManager.Ustawienia.Prod_Stany_UwzgledniajRezerwacje = checkBoxUwzgledniajRezerwacje.IsChecked.Value;
-                if (int.TryParse(textBoxStanyPomniejWartosc.Text.Trim(), out int stPomniejWartoscMLDo))
-                    UIManager.Ustawienia.Prod_Stany_Pomniejszaj = stPomniejWartoscMLDo;
+                if (int.TryParse(textBoxStanyPomniejWartosc.Text.Trim(), out int stPomniejWartosc))
+                    UIManager.Ustawienia.Prod_Stany_Pomniejszaj = stPomniejWartosc;
 
                 if (radioWszystkie.IsChecked == true)
                 {
