@@ -148,7 +148,7 @@ namespace InsERT
 
     public class KontrahentStandIn : Kontrahent
     {
-        private const int AdresGlowny = 1, AdresKorespondencyjny = 2, AdresDostawy_ = 3;
+        private const int TypAdresuGlowny = 1, TypAdresuKorespondencyjny = 2, TypAdresuDostawy = 3;
 
         private readonly KontrahenciManagerStandIn km;
         private int id;
@@ -188,7 +188,7 @@ namespace InsERT
             foreach (Dictionary<string, object> a in Sql.Wiersze(Polaczenie, "SELECT * FROM adr__Ewid WHERE adr_IdObiektu = @p0 AND adr_TypAdresu IN (1, 2, 3)", id))
             {
                 int typ = Convert.ToInt32(a["adr_TypAdresu"]);
-                AdresKh adr = typ == AdresGlowny ? glowny : typ == AdresKorespondencyjny ? koresp : dostawy;
+                AdresKh adr = typ == TypAdresuGlowny ? glowny : typ == TypAdresuKorespondencyjny ? koresp : dostawy;
                 adr.Id = Convert.ToInt32(a["adr_Id"]);
                 adr.Nazwa = (string)a["adr_Nazwa"];
                 adr.NazwaPelna = (string)a["adr_NazwaPelna"];
@@ -243,9 +243,9 @@ namespace InsERT
             }
             Sql.Wykonaj(pol, "UPDATE kh__Kontrahent SET kh_Symbol = @p1, kh_EMail = @p2, dane_json = @p3 WHERE kh_Id = @p0",
                 id, Symbol, email, JsonConvert.SerializeObject(d));
-            ZapiszAdres(AdresGlowny, glowny, true);
-            ZapiszAdres(AdresKorespondencyjny, koresp, d.CrmAdresKorespondencyjny);
-            ZapiszAdres(AdresDostawy_, dostawy, d.AdresDostawy);
+            ZapiszAdres(TypAdresuGlowny, glowny, true);
+            ZapiszAdres(TypAdresuKorespondencyjny, koresp, d.CrmAdresKorespondencyjny);
+            ZapiszAdres(TypAdresuDostawy, dostawy, d.AdresDostawy);
             Sql.Wykonaj(pol, "DELETE FROM kh_CechaKh WHERE ckk_IdKontrahent = @p0", id);
             foreach (int c in cechy)
                 Sql.Wykonaj(pol, "INSERT INTO kh_CechaKh (ckk_IdKontrahent, ckk_IdCecha) VALUES (@p0, @p1)", id, c);
