@@ -606,8 +606,7 @@ namespace InsERT
 
         public IEnumerator GetEnumerator()
         {
-            List<TwKodKreskowy> kody = Wszystkie().ConvertAll(k => (TwKodKreskowy)new TwKodKreskowyStandIn(k));
-            return kody.GetEnumerator();
+            return Wszystkie().ConvertAll(k => (TwKodKreskowy)new TwKodKreskowyStandIn(k)).GetEnumerator();
         }
 
         public dynamic Podstawowy
