@@ -42,7 +42,7 @@ namespace Tests
         }
 
         /// <summary>Posts progress at once, on the worker's thread.</summary>
-        private class Odrazu : SynchronizationContext
+        private class OdRazu : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object state)
             {
@@ -63,7 +63,7 @@ namespace Tests
             w.DoWork += (s, e) => praca();
             w.RunWorkerCompleted += (s, e) => koniec.Set();
             SynchronizationContext poprzedni = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new Odrazu());
+            SynchronizationContext.SetSynchronizationContext(new OdRazu());
             ustawWorker(w);
             try
             {
