@@ -262,7 +262,7 @@ namespace NormeTor
         /// </summary>
         int ZnajdzPanstwo(string wartosc)
         {
-            wartosc = PreEncjeERP.Funkcje.PrzelumaczKraj(wartosc).ToLower();
+            wartosc = PreEncjeERP.Funkcje.PrzetlumaczKraj(wartosc).ToLower();
             Panstwo panstwo = NormeTor.Panstwa().Where(x => x.Nazwa.ToLower() == wartosc || x.KodUE.ToLower() == wartosc).FirstOrDefault();
 
             if (panstwo != null)

@@ -2,7 +2,7 @@
  * Static helpers that turn loose text into values: decimals, dates, yes/no flags, currency
  * symbols, tax-number digits and Polish country names, plus byte-array comparison, file-name
  * checks and percent math. Two static tables, the currency list and the German/English-to-Polish
- * country map, are built once when the class is first used. PobierzSymbolWaluty and PrzelumaczKraj
+ * country map, are built once when the class is first used. PobierzSymbolWaluty and PrzetlumaczKraj
  * read those tables, and PobierzDate reuses CzyscDlaDecimal for numeric dates. Most methods call
  * string members on their argument without a null check, so null input throws.
  */
@@ -257,7 +257,7 @@ namespace NormeTor.PreEncjeERP
         /// Compares lower-cased keys with lower-cased input, so "Deutschland" gives "niemcy".
         /// Unknown names come back unchanged, and a null input is caught and returned as null.
         /// </summary>
-        public static string PrzelumaczKraj(string input)
+        public static string PrzetlumaczKraj(string input)
         {
             try
             {
