@@ -23,24 +23,24 @@ namespace NormeTor
 				nazwa = nazwa.Substring(0, 50);
 			}
 
-			ADODB.Recordset test = new ADODB.Recordset();
+			ADODB.Recordset rs = new ADODB.Recordset();
 			try
 			{
 				// The next free id for sl_CechaTw is kept in ins_ident under the key 'sl_CechaTw'.
 				// The insert uses the current value and the update below stores value + 1, so both
 				// steps must run in this order for the next call to get a new id.
-				string TestSql = "SELECT " + "ido_wartosc" + " FROM " +
+				string sql = "SELECT " + "ido_wartosc" + " FROM " +
 								 "ins_ident" + " WHERE " + "ido_nazwa" + " = 'sl_CechaTw'";
-				test.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
-				test.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 				// If ins_ident has no 'sl_CechaTw' row, id stays 0 and the feature is inserted
 				// with ctw_Id = 0.
 				int id = 0;
 				// Only the first row is read; the break ends the loop after one pass.
-				while (!test.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(test.Fields["ido_wartosc"].Value);
+					id = (int)(rs.Fields["ido_wartosc"].Value);
 					break;
 				}
 
@@ -80,7 +80,7 @@ namespace NormeTor
 				objCommand2.Parameters.Append(IdoWartosc);
 				objCommand2.Execute(out objRecordsAffected, ref objParams, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
-				test.Close();
+				rs.Close();
 				return true;
 
 			}
@@ -88,9 +88,9 @@ namespace NormeTor
 			{
 				// The recordset is closed only if it is still open, because the exception may have
 				// come before Open or after Close.
-				if (test != null && test.State == (int)ADODB.ObjectStateEnum.adStateOpen)
+				if (rs != null && rs.State == (int)ADODB.ObjectStateEnum.adStateOpen)
 				{
-					test.Close();
+					rs.Close();
 				}
 				return false;
 			}
@@ -108,21 +108,21 @@ namespace NormeTor
 				nazwa = nazwa.Substring(0, 50);
 			}
 
-			ADODB.Recordset test = new ADODB.Recordset();
+			ADODB.Recordset rs = new ADODB.Recordset();
 			try
 			{
 				// Ids for sl_GrupaTw come from the ins_ident row 'sl_GrupaTw'. The read, insert
 				// and increment follow the same order and rules as in DodajCeche.
-				string TestSql = "SELECT " + "ido_wartosc" + " FROM " +
+				string sql = "SELECT " + "ido_wartosc" + " FROM " +
 								 "ins_ident" + " WHERE " + "ido_nazwa" + " = 'sl_GrupaTw'";
-				test.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
-				test.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 				// With no ins_ident row, the group is inserted with grt_Id = 0.
 				int id = 0;
-				while (!test.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(test.Fields["ido_wartosc"].Value);
+					id = (int)(rs.Fields["ido_wartosc"].Value);
 					break;
 				}
 
@@ -158,15 +158,15 @@ namespace NormeTor
 				objCommand2.Parameters.Append(IdoWartosc);
 				objCommand2.Execute(out objRecordsAffected, ref objParams, (int)ADODB.ExecuteOptionEnum.adExecuteNoRecords);
 
-				test.Close();
+				rs.Close();
 				return true;
 
 			}
 			catch (Exception)
 			{
-				if (test != null && test.State == (int)ADODB.ObjectStateEnum.adStateOpen)
+				if (rs != null && rs.State == (int)ADODB.ObjectStateEnum.adStateOpen)
 				{
-					test.Close();
+					rs.Close();
 				}
 				return false;
 			}
@@ -186,20 +186,20 @@ namespace NormeTor
 				// Single quotes are doubled because the name is placed inside a quoted SQL
 				// literal.
 				nazwa = nazwa.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT ctw_Id FROM sl_CechaTw WHERE ctw_Nazwa = '" + nazwa + "'";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT ctw_Id FROM sl_CechaTw WHERE ctw_Nazwa = '" + nazwa + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(rstest.Fields["ctw_Id"].Value);
-					rstest.MoveNext();
+					id = (int)(rs.Fields["ctw_Id"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception)
 			{
@@ -218,19 +218,19 @@ namespace NormeTor
 			if (id > 0)
 				try
 				{
-					ADODB.Recordset rstest = new ADODB.Recordset();
-					string TestSql = "SELECT ctw_Id, ctw_Nazwa FROM sl_CechaTw WHERE ctw_Id = " + id;
+					ADODB.Recordset rs = new ADODB.Recordset();
+					string sql = "SELECT ctw_Id, ctw_Nazwa FROM sl_CechaTw WHERE ctw_Id = " + id;
 
-					rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
-					rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+					rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+					rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 									ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-					while (!rstest.EOF)
+					while (!rs.EOF)
 					{
-						value = rstest.Fields["ctw_Nazwa"].Value.ToString();
-						rstest.MoveNext();
+						value = rs.Fields["ctw_Nazwa"].Value.ToString();
+						rs.MoveNext();
 					}
-					rstest.Close();
+					rs.Close();
 				}
 				catch (Exception)
 				{
@@ -247,25 +247,25 @@ namespace NormeTor
 			List<Cecha> cechy = new List<Cecha>();
 			try
 			{
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT ctw_Id, ctw_Nazwa FROM sl_CechaTw ORDER BY ctw_Nazwa";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT ctw_Id, ctw_Nazwa FROM sl_CechaTw ORDER BY ctw_Nazwa";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
 					cechy.Add(new Cecha
 					{
-						ID = (int)(rstest.Fields["ctw_Id"].Value),
-						Nazwa = rstest.Fields["ctw_Nazwa"].Value.ToString()
+						ID = (int)(rs.Fields["ctw_Id"].Value),
+						Nazwa = rs.Fields["ctw_Nazwa"].Value.ToString()
 					});
 
-					rstest.MoveNext();
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception)
 			{
@@ -284,20 +284,20 @@ namespace NormeTor
 			try
 			{
 				nazwa = nazwa.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT grt_Id FROM sl_GrupaTw WHERE grt_Nazwa = '" + nazwa + "'";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT grt_Id FROM sl_GrupaTw WHERE grt_Nazwa = '" + nazwa + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(rstest.Fields["grt_Id"].Value);
-					rstest.MoveNext();
+					id = (int)(rs.Fields["grt_Id"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception)
 			{
@@ -314,19 +314,19 @@ namespace NormeTor
 			if (id > 0)
 				try
 				{
-					ADODB.Recordset rstest = new ADODB.Recordset();
-					string TestSql = "SELECT grt_Id, grt_Nazwa FROM sl_GrupaTw WHERE grt_Id = " + id;
+					ADODB.Recordset rs = new ADODB.Recordset();
+					string sql = "SELECT grt_Id, grt_Nazwa FROM sl_GrupaTw WHERE grt_Id = " + id;
 
-					rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
-					rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+					rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+					rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 									ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-					while (!rstest.EOF)
+					while (!rs.EOF)
 					{
-						value = rstest.Fields["grt_Nazwa"].Value.ToString();
-						rstest.MoveNext();
+						value = rs.Fields["grt_Nazwa"].Value.ToString();
+						rs.MoveNext();
 					}
-					rstest.Close();
+					rs.Close();
 				}
 				catch (Exception)
 				{
@@ -346,20 +346,20 @@ namespace NormeTor
 			try
 			{
 				nazwaTowaru = nazwaTowaru.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + nazwaTowaru + "'";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT tw_Id FROM tw__Towar WHERE tw_Nazwa = '" + nazwaTowaru + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(rstest.Fields["tw_Id"].Value);
-					rstest.MoveNext();
+					id = (int)(rs.Fields["tw_Id"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception)
 			{
@@ -377,20 +377,20 @@ namespace NormeTor
 			// matched as text against vat_Symbol, for example 23 becomes '23'. Returns -1 when no
 			// symbol matches.
 			int idVat = -1;
-			ADODB.Recordset rstest = new ADODB.Recordset();
-			string TestSql = "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = '" + wartoscStawki.ToString() + "'";
+			ADODB.Recordset rs = new ADODB.Recordset();
+			string sql = "SELECT vat_Id FROM sl_StawkaVAT WHERE vat_Symbol = '" + wartoscStawki.ToString() + "'";
 
-			rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+			rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-			rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+			rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 							ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-			while (!rstest.EOF)
+			while (!rs.EOF)
 			{
-				idVat = (int)(rstest.Fields["vat_Id"].Value);
-				rstest.MoveNext();
+				idVat = (int)(rs.Fields["vat_Id"].Value);
+				rs.MoveNext();
 			}
-			rstest.Close();
+			rs.Close();
 			return idVat;
 		}
 
@@ -406,20 +406,20 @@ namespace NormeTor
 			try
 			{
 				kod = kod.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT krp_Id FROM sl_KrajPochodzenia WHERE krp_Kod = '" + kod + "'";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT krp_Id FROM sl_KrajPochodzenia WHERE krp_Kod = '" + kod + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					id = (int)(rstest.Fields["krp_Id"].Value);
+					id = (int)(rs.Fields["krp_Id"].Value);
 					break;
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception)
 			{
@@ -440,20 +440,20 @@ namespace NormeTor
 			try
 			{
 				symbol = symbol.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT kh_Id FROM kh__Kontrahent WHERE kh_Symbol = '" + symbol + "'";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT kh_Id FROM kh__Kontrahent WHERE kh_Symbol = '" + symbol + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					idKh = (int)(rstest.Fields["kh_Id"].Value);
-					rstest.MoveNext();
+					idKh = (int)(rs.Fields["kh_Id"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 
 			}
 			catch (Exception)
@@ -468,22 +468,22 @@ namespace NormeTor
 			try
 			{
 				nazwa = nazwa.Replace("'", "''");
-				ADODB.Recordset rstest = new ADODB.Recordset();
+				ADODB.Recordset rs = new ADODB.Recordset();
 				// Matches customers by the name in their adr__Ewid row with adr_TypAdresu = 1. A
 				// customer with no such row is not found.
-				string TestSql = "SELECT kh_Id FROM kh__Kontrahent INNER JOIN adr__Ewid ON kh_Id = adr_IdObiektu AND adr_TypAdresu=1 AND adr_Nazwa = '" + nazwa + "'";
+				string sql = "SELECT kh_Id FROM kh__Kontrahent INNER JOIN adr__Ewid ON kh_Id = adr_IdObiektu AND adr_TypAdresu=1 AND adr_Nazwa = '" + nazwa + "'";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
-					idKh = (int)(rstest.Fields["kh_Id"].Value);
-					rstest.MoveNext();
+					idKh = (int)(rs.Fields["kh_Id"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 
 			}
 			catch (Exception)
@@ -559,47 +559,47 @@ namespace NormeTor
 		public decimal PobierzStan(int idTw, int idMag)
 		{
 			decimal stan = 0;
-			ADODB.Recordset rstest = new ADODB.Recordset();
+			ADODB.Recordset rs = new ADODB.Recordset();
 			// When no tw_Stan row exists for the product and warehouse, stock is 0. Errors are not
 			// caught and reach the caller.
-			string TestSql = "SELECT st_Stan, st_StanRez FROM tw_Stan WHERE st_TowId="
+			string sql = "SELECT st_Stan, st_StanRez FROM tw_Stan WHERE st_TowId="
 				+ idTw + " AND st_MagId=" + idMag;
 
-			rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+			rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-			rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+			rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 							ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-			while (!rstest.EOF)
+			while (!rs.EOF)
 			{
 				// The cast requires st_Stan to come back as a decimal value. A NULL would make the
 				// cast throw.
-				stan = (decimal)(rstest.Fields["st_Stan"].Value);
+				stan = (decimal)(rs.Fields["st_Stan"].Value);
 				break;
 			}
-			rstest.Close();
+			rs.Close();
 			return stan;
 		}
 
 		public decimal PobierzIloscRezerwacji(int idTw, int idMag)
 		{
 			decimal iloscRez = 0;
-			ADODB.Recordset rstest = new ADODB.Recordset();
-			string TestSql = "SELECT st_Stan, st_StanRez FROM tw_Stan WHERE st_TowId="
+			ADODB.Recordset rs = new ADODB.Recordset();
+			string sql = "SELECT st_Stan, st_StanRez FROM tw_Stan WHERE st_TowId="
 				+ idTw + " AND st_MagId=" + idMag;
 
-			rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+			rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-			rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+			rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 							ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-			while (!rstest.EOF)
+			while (!rs.EOF)
 			{
 				// Reads the reserved quantity from the same tw_Stan row; a missing row gives 0.
-				iloscRez = (decimal)(rstest.Fields["st_StanRez"].Value);
+				iloscRez = (decimal)(rs.Fields["st_StanRez"].Value);
 				break;
 			}
-			rstest.Close();
+			rs.Close();
 			return iloscRez;
 		}
 
@@ -608,22 +608,22 @@ namespace NormeTor
 			bool wlaczony = false;
 			try
 			{
-				ADODB.Recordset rstest = new ADODB.Recordset();
-				string TestSql = "SELECT twp_SymbolAuto FROM tw_Parametr";
+				ADODB.Recordset rs = new ADODB.Recordset();
+				string sql = "SELECT twp_SymbolAuto FROM tw_Parametr";
 
-				rstest.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
+				rs.CursorLocation = ADODB.CursorLocationEnum.adUseClient;
 
-				rstest.Open(TestSql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
+				rs.Open(sql, SubConn, ADODB.CursorTypeEnum.adOpenForwardOnly,
 								ADODB.LockTypeEnum.adLockReadOnly, -1);
 
-				while (!rstest.EOF)
+				while (!rs.EOF)
 				{
 					// If tw_Parametr has several rows, the value from the last one read wins. With
 					// no rows the result is false.
-					wlaczony = (bool)(rstest.Fields["twp_SymbolAuto"].Value);
-					rstest.MoveNext();
+					wlaczony = (bool)(rs.Fields["twp_SymbolAuto"].Value);
+					rs.MoveNext();
 				}
-				rstest.Close();
+				rs.Close();
 			}
 			catch (Exception ex)
 			{
