@@ -103,9 +103,9 @@ namespace erpLinker.Partnerzy
     {
       InitializeComponent();
 
-      getPartnerInfoFromApiBgWorker.DoWork += getPackageFromApiBgWorker_DoWork;
-      getPartnerInfoFromApiBgWorker.ProgressChanged += getPackageFromApiBgWorker_ProgressChanged;
-      getPartnerInfoFromApiBgWorker.RunWorkerCompleted += getPackageFromApiBgWorker_RunWorkerCompleted;
+      getPartnerInfoFromApiBgWorker.DoWork += getPartnerInfoFromApiBgWorker_DoWork;
+      getPartnerInfoFromApiBgWorker.ProgressChanged += getPartnerInfoFromApiBgWorker_ProgressChanged;
+      getPartnerInfoFromApiBgWorker.RunWorkerCompleted += getPartnerInfoFromApiBgWorker_RunWorkerCompleted;
       getPartnerInfoFromApiBgWorker.WorkerSupportsCancellation = true;
       getPartnerInfoFromApiBgWorker.WorkerReportsProgress = true;
 
@@ -297,7 +297,7 @@ namespace erpLinker.Partnerzy
     /// Runs on the worker thread, so it touches no controls; it resets the shared results first so
     /// stale data from a previous run cannot survive a failure.
     /// </summary>
-    private void getPackageFromApiBgWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
+    private void getPartnerInfoFromApiBgWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
     {
       komunikatBgWorkera = null;
       mojPakiet = null;
@@ -331,7 +331,7 @@ namespace erpLinker.Partnerzy
       }
     }
 
-    private void getPackageFromApiBgWorker_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
+    private void getPartnerInfoFromApiBgWorker_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
     {
     }
 
@@ -339,7 +339,7 @@ namespace erpLinker.Partnerzy
     /// Runs on the UI thread after DoWork; it always hides the spinner and re-enables saving and
     /// adding, then either reports the error or binds the partners.
     /// </summary>
-    private void getPackageFromApiBgWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
+    private void getPartnerInfoFromApiBgWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
     {
       viewBoxLoadingData.Visibility = System.Windows.Visibility.Collapsed;
       buttonZapisz.IsEnabled = true;
